@@ -1,0 +1,7 @@
+namespace Vote.Admin
+{
+    public partial class Default
+    {
+        protected global::System.Web.UI.WebControls.Label versioncheck;
+    }
+}

@@ -1,0 +1,25 @@
+#region
+
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+#endregion
+
+namespace  Vote
+{
+
+    public class deny : Page
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}
