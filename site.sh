@@ -1,0 +1,61 @@
+#!/usr/bin/env bash
+# bash site.sh start : builds the site and serves it on http://127.0.0.1:8080/ with its stand-ins, until Ctrl-C
+# bash site.sh test  : builds, starts everything on a fresh database, runs all tests, stops what it started
+set -e
+cd "$(dirname "$0")"
+TOP=$PWD
+WEB=$TOP/002_Vote/src/Vote
+RUN=$TOP/run
+PORT=${PORT:-8080}
+FCGI=${FCGI:-9000}
+export MONO_IOMAP=all
+
+build() {
+    dotnet build -nologo -v q Vote.csproj
+    dotnet build -nologo -v q stubs/sqlserver -o "$RUN/sqlserver"
+}
+
+start() {
+    mkdir -p "$RUN/tmp"
+    dotnet "$RUN/sqlserver/SqlServerStub.dll" 14330 "$RUN/vote.db" "$WEB/app_data/schema.sql" > "$RUN/sqlserver.log" 2>&1 &
+    echo $! > "$RUN/sqlserver.pid"
+    (cd "$WEB" && exec fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI) > "$RUN/fastcgi.log" 2>&1 &
+    echo $! > "$RUN/fastcgi.pid"
+    sed "s#@WEB@#$WEB#g; s#@RUN@#$RUN#g; s#@PORT@#$PORT#g; s#@FCGI@#$FCGI#g" nginx.conf > "$RUN/nginx.conf"
+    nginx -c "$RUN/nginx.conf" -p "$RUN"
+    for i in $(seq 1 60); do
+        curl -s -o /dev/null "http://127.0.0.1:$PORT/admin/about.aspx" && return 0
+        sleep 1
+    done
+    echo "site did not start"; return 1
+}
+
+stop() {
+    nginx -c "$RUN/nginx.conf" -p "$RUN" -s stop 2>/dev/null || true
+    for p in fastcgi sqlserver; do
+        [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
+        rm -f "$RUN/$p.pid"
+    done
+}
+
+case "$1" in
+    start)
+        build
+        start
+        echo "serving http://127.0.0.1:$PORT/ (Ctrl-C stops)"
+        trap stop EXIT
+        wait
+        ;;
+    test)
+        build
+        dotnet build -nologo -v q tests -o "$RUN/tests"
+        stop
+        rm -f "$RUN/vote.db"
+        start
+        trap stop EXIT
+        (cd "$RUN/tests" && mono xunit.console.exe Vote.Tests.dll -noshadow)
+        ;;
+    *)
+        echo "usage: bash site.sh start|test"; exit 2
+        ;;
+esac
