@@ -53,7 +53,7 @@ case "$1" in
         rm -f "$RUN/vote.db"
         start
         trap stop EXIT
-        (cd "$RUN/tests" && mono xunit.console.exe Vote.Tests.dll -noshadow)
+        mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" "$RUN/tests/Vote.Tests.dll" -noshadow
         ;;
     *)
         echo "usage: bash site.sh start|test"; exit 2

@@ -1,0 +1,85 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Vote.Tests
+{
+    public class VotingTests
+    {
+        static string[] Names(string html)
+        {
+            return Regex.Matches(html, "class=\"name\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        [Fact]
+        public void HomeRedirectsToCurrentSubjectOfFirstCategory()
+        {
+            Db.ClearVotes();
+            int second = Db.Category("第二类", 2);
+            int first = Db.Category("第一类", 1);
+            Db.Subject(second, "二类当前", 1);
+            int current = Db.Subject(first, "一类当前", 1);
+            Db.Subject(first, "一类往期", 0);
+            Browser b = new Browser();
+            b.Get("");
+            Assert.Equal("/vote/votes.aspx?sid=" + current, b.Url.PathAndQuery);
+            Assert.Contains("/vote/", b.Visited);
+        }
+
+        [Fact]
+        public void HomeRedirectsToNewestSubjectWithoutCurrentAndToMinusOneWithout()
+        {
+            Db.ClearVotes();
+            int cat = Db.Category("分类", 1);
+            Db.Subject(cat, "旧", 0);
+            int newest = Db.Subject(cat, "新", 0);
+            Browser b = new Browser();
+            b.Get("");
+            Assert.Equal("/vote/votes.aspx?sid=" + newest, b.Url.PathAndQuery);
+            Db.ClearVotes();
+            b.Get("");
+            Assert.Equal("/vote/votes.aspx?sid=-1", b.Url.PathAndQuery);
+            Assert.Equal(200, (int)b.Status);
+        }
+
+        [Fact]
+        public void VotingPageListsFirstEightCandidatesByOrder()
+        {
+            Db.ClearVotes();
+            int sid = Db.Subject(Db.Category("分类", 1), "主题", 1);
+            foreach (int order in new[] { 5, 10, 1, 7, 3, 9, 2, 8, 4, 6 })
+            {
+                Db.Candidate(sid, "候选" + order, order);
+            }
+            int other = Db.Subject(Db.Category("其他", 2), "其他主题", 0);
+            Db.Candidate(other, "别的", 0);
+            Browser b = new Browser();
+            b.Get("vote/votes.aspx?sid=" + sid);
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "候选" + i), Names(b.Html));
+            Assert.Contains("userinfo.aspx?id=", b.Html);
+            Assert.Contains("&amp;poid=" + sid, b.Html);
+            Assert.Contains("result.aspx?sid=" + sid, b.Html);
+            Assert.Contains("请登录", b.Html);
+            Assert.Contains("示例团队1.0.0.0", b.Html);
+        }
+
+        [Fact]
+        public void ResultPageShowsPollingOfGivenOrCurrentSubject()
+        {
+            Db.ClearVotes();
+            int cat = Db.Category("分类", 1);
+            int past = Db.Subject(cat, "往期", 0);
+            int current = Db.Subject(cat, "本期", 1);
+            Db.Candidate(past, "甲", 1, 12);
+            Db.Candidate(current, "乙", 2, 30);
+            Db.Candidate(current, "丙", 1, 7);
+            Browser b = new Browser();
+            b.Get("vote/result.aspx?sid=" + past);
+            Assert.Equal(new[] { "甲" }, Names(b.Html));
+            Assert.Contains(">12<", b.Html);
+            b.Get("vote/result.aspx");
+            Assert.Equal(new[] { "丙", "乙" }, Names(b.Html));
+            Assert.Contains(">30<", b.Html);
+        }
+    }
+}
