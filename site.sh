@@ -16,7 +16,7 @@ build() {
 }
 
 start() {
-    mkdir -p "$RUN/tmp"
+    mkdir -p "$RUN/tmp" /tmp/vote-mail
     dotnet "$RUN/sqlserver/SqlServerStub.dll" 14330 "$RUN/vote.db" "$WEB/app_data/schema.sql" > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
     (cd "$WEB" && exec fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI) > "$RUN/fastcgi.log" 2>&1 &

@@ -1,4 +1,7 @@
+using System;
 using System.Data;
+using System.IO;
+using System.Web;
 using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
@@ -7,7 +10,7 @@ using Xunit;
 
 namespace Vote.Tests
 {
-    // Test data through the site's own DBHelper, with the site's web.config as this assembly's configuration.
+    // Test data through the site's own DBHelper.
     public static class Db
     {
         static SqlParameter[] Params(object[] values)
@@ -49,6 +52,31 @@ namespace Vote.Tests
         {
             return Insert("insert into vote_candidate(username, staffcode, dept, intro, image_small, image_big, orderid, sid, polling) values(@p0, @p1, @p2, @p3, '', '', @p4, @p5, @p6)",
                 username, "S" + orderid, "研发部", "简介" + username, orderid, sid, polling);
+        }
+
+        // In-process calls run inside the site's application: its web root, its web.config.
+        static Db()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "002_Vote")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+            }
+            AppDomain.CurrentDomain.SetData(".appPath", Path.Combine(dir, "002_Vote/src/Vote/"));
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            Context();
+        }
+
+        // A visitor's request for in-process calls, with the given cookies.
+        public static void Context(params HttpCookie[] cookies)
+        {
+            HttpRequest request = new HttpRequest("", Browser.Root, "");
+            foreach (HttpCookie c in cookies)
+            {
+                request.Cookies.Add(c);
+            }
+            HttpContext.Current = new HttpContext(request, new HttpResponse(new StringWriter()));
         }
 
         public static void ClearVotes()

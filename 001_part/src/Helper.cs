@@ -68,7 +68,10 @@ public class Helper
         msg.IsBodyHtml = true;
         msg.BodyEncoding = Encoding.UTF8;
         msg.SubjectEncoding = Encoding.UTF8;
-        new SmtpClient().Send(msg);
+        SmtpClient client = new SmtpClient();
+        client.DeliveryMethod = smtp.DeliveryMethod;
+        client.PickupDirectoryLocation = smtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
+        client.Send(msg);
     }
 
     public static void Result(Page page, string msg)
