@@ -62,6 +62,20 @@ namespace Vote.Tests
             return Send(new HttpRequestMessage(HttpMethod.Post, Url) { Content = content });
         }
 
+        // Clicks the index-th postback link with the given text (a GridView's Edit, Delete, Update ...).
+        public string Click(string text, int index = 0, params string[] fields)
+        {
+            Match m = Regex.Matches(Html, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>" + Regex.Escape(text) + "</a>")[index];
+            return Submit(new[] { "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value }.Concat(fields).ToArray());
+        }
+
+        // The names of the text inputs whose name starts with prefix, in page order.
+        public string[] Inputs(string prefix)
+        {
+            return Regex.Matches(Html, "<input[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"[^>]*type=\"text\"|<input type=\"text\"[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"")
+                .Cast<Match>().Select(m => m.Groups[1].Value + m.Groups[2].Value).ToArray();
+        }
+
         string Send(HttpRequestMessage request)
         {
             HttpResponseMessage response = client.SendAsync(request).Result;

@@ -55,6 +55,8 @@ namespace Vote.Tests
         }
 
         // In-process calls run inside the site's application: its web root, its web.config.
+        public static readonly string WebRoot;
+
         static Db()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -62,7 +64,8 @@ namespace Vote.Tests
             {
                 dir = Path.GetDirectoryName(dir.TrimEnd('/'));
             }
-            AppDomain.CurrentDomain.SetData(".appPath", Path.Combine(dir, "002_Vote/src/Vote/"));
+            WebRoot = Path.Combine(dir, "002_Vote/src/Vote/");
+            AppDomain.CurrentDomain.SetData(".appPath", WebRoot);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
             Context();
