@@ -11,7 +11,7 @@ namespace Vote.Tests
 {
     public class VoteAdminTests
     {
-        static string[] Cells(string html, string grid, int column)
+        public static string[] Cells(string html, string grid, int column)
         {
             string table = Regex.Match(html, "<table[^>]*id=\"" + grid + "\".*?</table>", RegexOptions.Singleline).Value;
             return Regex.Matches(table, "<tr[^>]*>\\s*(<td[^>]*>.*?</td>)+\\s*</tr>", RegexOptions.Singleline).Cast<Match>()

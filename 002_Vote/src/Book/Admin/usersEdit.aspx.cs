@@ -105,6 +105,7 @@ namespace Book.Admin
                    txt_title.Text, txt_staffcode.Text,
                    image_small.Text, ddl_sex.SelectedItem.Value,
                    txt_intro.Text);
+            UsersHelper.UpdateProp(uid, ismgr, issec, attention);
             Helper.Result(this, "更新成功");
         }
 
