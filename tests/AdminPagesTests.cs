@@ -5,38 +5,26 @@ namespace Vote.Tests
     public class AdminPagesTests
     {
         [Fact]
-        public void AdminSignInWithRightPasswordOpensAdminCentre()
+        public void AdminPagesNeedTheAdminPasswordSignIn()
         {
             Browser b = new Browser();
-            b.Get("admin/login.aspx");
-            b.Submit("password", "admin", "Button1", "登录");
-            Assert.EndsWith("/admin/default.aspx", b.Url.AbsolutePath);
-            Assert.Contains("管理中心", b.Html);
-            b.Get("admin/viewcom.aspx");
-            Assert.Equal("/admin/viewcom.aspx", b.Url.AbsolutePath);
-            b.Get("admin/viewvote.aspx");
-            Assert.Equal("/admin/viewvote.aspx", b.Url.AbsolutePath);
-        }
-
-        [Fact]
-        public void AdminSignInWithWrongPasswordIsRefused()
-        {
-            Browser b = new Browser();
+            foreach (string page in new[] { "admin/viewcom.aspx", "admin/viewvote.aspx" })
+            {
+                b.Get(page);
+                Assert.Equal("/admin/accessdeny.aspx", b.Url.AbsolutePath);
+                Assert.Contains("您没有权限访问此页面", b.Html);
+            }
             b.Get("admin/login.aspx");
             b.Submit("password", "wrong", "Button1", "登录");
-            Assert.EndsWith("/admin/login.aspx", b.Url.AbsolutePath);
-            Assert.Contains("密码不正确", b.Html);
-        }
-
-        [Theory]
-        [InlineData("admin/viewcom.aspx")]
-        [InlineData("admin/viewvote.aspx")]
-        public void AdminPagesSendVisitorWithoutSessionToAccessDeny(string page)
-        {
-            Browser b = new Browser();
-            b.Get(page);
-            Assert.Equal("/admin/accessdeny.aspx", b.Url.AbsolutePath);
-            Assert.Contains("您没有权限访问此页面", b.Html);
+            Assert.Contains("alert('密码不正确')", b.Html);
+            b.Submit("password", "admin", "Button1", "登录");
+            Assert.Equal("/admin/default.aspx", b.Url.AbsolutePath);
+            Assert.Contains("管理中心", b.Html);
+            foreach (string page in new[] { "admin/viewcom.aspx", "admin/viewvote.aspx" })
+            {
+                b.Get(page);
+                Assert.Equal("/" + page, b.Url.AbsolutePath);
+            }
         }
 
         [Fact]
@@ -44,10 +32,9 @@ namespace Vote.Tests
         {
             Browser b = new Browser();
             b.Get("admin/about.aspx");
-            Assert.Equal(200, (int)b.Status);
             Assert.Contains("关于本系统", b.Html);
             b.Get("vote/deny.aspx");
-            Assert.Equal(200, (int)b.Status);
+            Assert.Equal(200, b.Status);
             Assert.Contains("没有权限", b.Html);
         }
     }

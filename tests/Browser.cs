@@ -11,16 +11,16 @@ namespace Vote.Tests
     public class Browser
     {
         public static readonly string Root = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
+        readonly CookieContainer cookies = new CookieContainer();
         readonly HttpClient client;
-        public readonly CookieContainer Cookies = new CookieContainer();
         public Uri Url;
         public string Html;
-        public HttpStatusCode Status;
+        public int Status;
         public List<string> Visited = new List<string>();
 
         public Browser()
         {
-            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false });
+            client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false });
         }
 
         public string Get(string path)
@@ -29,29 +29,22 @@ namespace Vote.Tests
             return Send(new HttpRequestMessage(HttpMethod.Get, new Uri(new Uri(Root), path)));
         }
 
-        // Posts the current page's form back: its hidden fields, then the given name/value pairs.
         public string Submit(params string[] fields)
         {
             return Submit(null, fields);
         }
 
+        // Posts the page's hidden fields and the given name/value pairs, multipart when files are given.
         public string Submit(Dictionary<string, Tuple<string, byte[]>> files, params string[] fields)
         {
-            Dictionary<string, string> form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-            {
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
-            }
+            var form = Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"").Cast<Match>()
+                .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
             for (int i = 0; i < fields.Length; i += 2)
             {
                 form[fields[i]] = fields[i + 1];
             }
-            HttpContent content;
-            if (files == null)
-            {
-                content = new FormUrlEncodedContent(form);
-            }
-            else
+            HttpContent content = new FormUrlEncodedContent(form);
+            if (files != null)
             {
                 MultipartFormDataContent multipart = new MultipartFormDataContent();
                 foreach (var f in form) multipart.Add(new StringContent(f.Value), f.Key);
@@ -69,11 +62,24 @@ namespace Vote.Tests
             return Submit(new[] { "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value }.Concat(fields).ToArray());
         }
 
-        // The names of the text inputs whose name starts with prefix, in page order.
+        // The names of the text inputs whose name starts with prefix.
         public string[] Inputs(string prefix)
         {
-            return Regex.Matches(Html, "<input[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"[^>]*type=\"text\"|<input type=\"text\"[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"")
-                .Cast<Match>().Select(m => m.Groups[1].Value + m.Groups[2].Value).ToArray();
+            return Regex.Matches(Html, "<input type=\"text\"[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        // The texts of the elements of the given class.
+        public string[] Texts(string cssClass)
+        {
+            return Regex.Matches(Html, "class=\"" + cssClass + "\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        // The texts of one column of a grid's data rows.
+        public string[] Cells(string grid, int column)
+        {
+            string table = Regex.Match(Html, "<table[^>]*id=\"" + grid + "\".*?</table>", RegexOptions.Singleline).Value;
+            return Regex.Matches(table, "<tr[^>]*>\\s*(<td[^>]*>.*?</td>)+\\s*</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Select(r => Regex.Replace(r.Groups[1].Captures[column].Value, "<[^>]+>", "").Trim()).ToArray();
         }
 
         string Send(HttpRequestMessage request)
@@ -81,19 +87,14 @@ namespace Vote.Tests
             HttpResponseMessage response = client.SendAsync(request).Result;
             Url = request.RequestUri;
             Visited.Add(Url.PathAndQuery);
-            Status = response.StatusCode;
+            Status = (int)response.StatusCode;
             Html = response.Content.ReadAsStringAsync().Result;
-            if ((int)Status >= 300 && (int)Status < 400 && Visited.Count < 10)
-            {
-                return Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, response.Headers.Location)));
-            }
-            return Html;
+            return Status >= 300 && Status < 400 ? Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, response.Headers.Location))) : Html;
         }
 
-        public string Cookie(string name)
+        public Cookie Cookie(string name)
         {
-            Cookie c = Cookies.GetCookies(new Uri(Root))[name];
-            return c == null ? null : c.Value;
+            return cookies.GetCookies(new Uri(Root))[name];
         }
     }
 }

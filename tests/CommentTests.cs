@@ -11,11 +11,6 @@ namespace Vote.Tests
             return Db.Insert("insert into po_comm(uid, ip, ipaddress, createdate, contents, nickname, ispass) values(@p0, '127.0.0.1', '本机地址', getdate(), @p1, '网友', @p2)", candidate, contents, ispass);
         }
 
-        static string[] Shown(string html)
-        {
-            return Regex.Matches(html, "class=\"contents\">([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-        }
-
         static int Candidate(int commset, out int sid)
         {
             sid = Db.Subject(Db.Category("分类", 1), "主题", 1, commset);
@@ -37,7 +32,7 @@ namespace Vote.Tests
                 Assert.Contains("候选人" + commset, b.Html);
                 Assert.Equal(commset != 0, b.Html.Contains("name=\"contents\""));
                 string[] expected = commset == 0 ? new string[0] : commset == 1 ? new[] { "已审核1", "未审核1" } : new[] { "已审核2" };
-                Assert.Equal(expected, Shown(b.Html));
+                Assert.Equal(expected, b.Texts("contents"));
             }
         }
 
@@ -55,11 +50,11 @@ namespace Vote.Tests
                 Assert.Contains(commset == 1 ? "发布成功" : "发布成功,但是需要审核后显示", b.Html);
                 Assert.Equal("本机地址", Db.Scalar("select ipaddress from po_comm where uid=@p0", id));
                 b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-                Assert.Equal(commset == 1 ? new[] { "支持1" } : new string[0], Shown(b.Html));
+                Assert.Equal(commset == 1 ? new[] { "支持1" } : new string[0], b.Texts("contents"));
             }
             Db.Exec("update po_comm set ispass=1 where contents=@p0", "支持2");
             b.Get(b.Url.PathAndQuery);
-            Assert.Equal(new[] { "支持2" }, Shown(b.Html));
+            Assert.Equal(new[] { "支持2" }, b.Texts("contents"));
         }
 
         [Fact]
@@ -74,11 +69,11 @@ namespace Vote.Tests
             }
             Browser b = new Browser();
             b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-            Assert.Equal(Enumerable.Range(1, 5).Select(i => "评论" + i), Shown(b.Html));
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "评论" + i), b.Texts("contents"));
             Assert.Contains(">7<", b.Html);
             string next = System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "href=\"([^\"]*page=2[^\"]*)\"").Groups[1].Value);
             b.Get(next.TrimStart('/'));
-            Assert.Equal(new[] { "评论6", "评论7" }, Shown(b.Html));
+            Assert.Equal(new[] { "评论6", "评论7" }, b.Texts("contents"));
         }
 
         [Fact]

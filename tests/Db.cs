@@ -33,6 +33,12 @@ namespace Vote.Tests
             return DBHelper.Instance.ExeDataSet(sql, Params(values)).Tables[0];
         }
 
+        // The first column of the rows, as text.
+        public static string[] Column(string sql, params object[] values)
+        {
+            return Table(sql, values).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();
+        }
+
         public static int Insert(string sql, params object[] values)
         {
             return int.Parse(Scalar(sql + "; select scope_identity()", values).ToString());

@@ -43,12 +43,12 @@ namespace Vote.Tests
             Import("voters.xls", null);
             Browser b = new Browser();
             b.Get("admin/voteuser.aspx");
-            Assert.Equal(new[] { "张一", "张三", "李一", "李二" }, VoteAdminTests.Cells(b.Html, "GridView1", 0));
-            Assert.Equal(new[] { "E001", "E003", "E101", "E102" }, VoteAdminTests.Cells(b.Html, "GridView1", 1));
+            Assert.Equal(new[] { "张一", "张三", "李一", "李二" }, b.Cells("GridView1", 0));
+            Assert.Equal(new[] { "E001", "E003", "E101", "E102" }, b.Cells("GridView1", 1));
             Assert.Equal("333", Db.Scalar("select pwd from vote_users where staffcode='E003'"));
             Import("voters.xls", null, "cb_deleteannual", "on");
             b.Get("admin/voteuser.aspx");
-            Assert.Equal(new[] { "李一", "李二" }, VoteAdminTests.Cells(b.Html, "GridView1", 0));
+            Assert.Equal(new[] { "李一", "李二" }, b.Cells("GridView1", 0));
         }
 
         [Fact]

@@ -65,17 +65,17 @@ namespace Vote.Tests
             b.Get("admin/editroles.aspx");
             b.Submit("txtNewRole", "审核员", "btnAdd", "添加角色");
             b.Submit("txtNewRole", "编辑员", "btnAdd", "添加角色");
-            string[] names = VoteAdminTests.Cells(b.Html, "RoleList", 1);
+            string[] names = b.Cells("RoleList", 1);
             Assert.Equal("administrators", names[0]);
             Assert.Contains("审核员", names);
-            Assert.Equal(Enumerable.Repeat("否", names.Length - 1), VoteAdminTests.Cells(b.Html, "RoleList", 2).Skip(1));
-            Assert.Equal(new[] { "是", "", "" }, new[] { 2, 3, 4 }.Select(i => VoteAdminTests.Cells(b.Html, "RoleList", i)[0]));
+            Assert.Equal(Enumerable.Repeat("否", names.Length - 1), b.Cells("RoleList", 2).Skip(1));
+            Assert.Equal(new[] { "是", "", "" }, new[] { 2, 3, 4 }.Select(i => b.Cells("RoleList", i)[0]));
             int row = System.Array.IndexOf(names, "审核员");
             b.Click("编辑", row - 1);
             b.Click("更新", 0, b.Inputs("RoleList$")[0], "复核员");
-            Assert.Contains("复核员", VoteAdminTests.Cells(b.Html, "RoleList", 1));
-            b.Click("删除", System.Array.IndexOf(VoteAdminTests.Cells(b.Html, "RoleList", 1), "编辑员") - 1);
-            names = VoteAdminTests.Cells(b.Html, "RoleList", 1);
+            Assert.Contains("复核员", b.Cells("RoleList", 1));
+            b.Click("删除", System.Array.IndexOf(b.Cells("RoleList", 1), "编辑员") - 1);
+            names = b.Cells("RoleList", 1);
             Assert.DoesNotContain("编辑员", names);
             Assert.DoesNotContain("审核员", names);
         }
@@ -101,18 +101,8 @@ namespace Vote.Tests
         public void DepartmentsAreInsertedListedEditedAndDeleted()
         {
             Db.Exec("delete from users_dept");
-            Browser b = new Browser();
-            b.Get("admin/dept.aspx");
-            string[] fields = b.Inputs("DetailsView1$");
-            b.Click("Insert", 0, fields[0], "研发部", fields[1], "2");
-            b.Click("Insert", 0, fields[0], "市场部", fields[1], "1");
-            Assert.Equal(new[] { "市场部", "研发部" }, VoteAdminTests.Cells(b.Html, "GridView1", 2));
-            b.Click("Edit", 1);
-            string[] edit = b.Inputs("GridView1$");
-            b.Click("Update", 0, edit[0], "技术部", edit[1], "0");
-            Assert.Equal(new[] { "技术部", "市场部" }, VoteAdminTests.Cells(b.Html, "GridView1", 2));
-            b.Click("Delete", 1);
-            Assert.Equal(new[] { "技术部" }, VoteAdminTests.Cells(b.Html, "GridView1", 2));
+            VoteAdminTests.InsertEditDelete("admin/dept.aspx", "研发部", "市场部", "技术部");
+            Assert.Equal("3", Db.Scalar("select orderid from users_dept where catname=@p0", "技术部").ToString());
         }
     }
 }

@@ -6,11 +6,6 @@ namespace Vote.Tests
 {
     public class VotingTests
     {
-        static string[] Names(string html)
-        {
-            return Regex.Matches(html, "class=\"name\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-        }
-
         [Fact]
         public void HomeRedirectsToCurrentSubjectOfFirstCategory()
         {
@@ -39,7 +34,7 @@ namespace Vote.Tests
             Db.ClearVotes();
             b.Get("");
             Assert.Equal("/vote/votes.aspx?sid=-1", b.Url.PathAndQuery);
-            Assert.Equal(200, (int)b.Status);
+            Assert.Equal(200, b.Status);
         }
 
         [Fact]
@@ -55,7 +50,7 @@ namespace Vote.Tests
             Db.Candidate(other, "别的", 0);
             Browser b = new Browser();
             b.Get("vote/votes.aspx?sid=" + sid);
-            Assert.Equal(Enumerable.Range(1, 8).Select(i => "候选" + i), Names(b.Html));
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "候选" + i), b.Texts("name"));
             Assert.Contains("userinfo.aspx?id=", b.Html);
             Assert.Contains("&amp;poid=" + sid, b.Html);
             Assert.Contains("result.aspx?sid=" + sid, b.Html);
@@ -75,10 +70,10 @@ namespace Vote.Tests
             Db.Candidate(current, "丙", 1, 7);
             Browser b = new Browser();
             b.Get("vote/result.aspx?sid=" + past);
-            Assert.Equal(new[] { "甲" }, Names(b.Html));
+            Assert.Equal(new[] { "甲" }, b.Texts("name"));
             Assert.Contains(">12<", b.Html);
             b.Get("vote/result.aspx");
-            Assert.Equal(new[] { "丙", "乙" }, Names(b.Html));
+            Assert.Equal(new[] { "丙", "乙" }, b.Texts("name"));
             Assert.Contains(">30<", b.Html);
         }
     }
