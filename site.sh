@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # bash site.sh start : builds the site and serves it on http://127.0.0.1:8080/ with its stand-ins, until Ctrl-C
 # bash site.sh test  : builds, starts everything on a fresh database, runs all tests, stops what it started
+# AD=1 bash site.sh start : the same site in directory (AD) mode, with the directory stand-in (stubs/ldap)
 set -e
 cd "$(dirname "$0")"
 TOP=$PWD
@@ -17,6 +18,14 @@ build() {
 
 start() {
     mkdir -p "$RUN/tmp" /tmp/vote-mail
+    rm -f "$WEB/ad.config"
+    if [ "$AD" = 1 ]; then
+        printf '<appSettings>\n  <add key="isusead" value="1" />\n</appSettings>\n' > "$WEB/ad.config"
+        rm -rf "$RUN/ldap" && mkdir -p "$RUN/ldap"
+        sed "s#@RUN@#$RUN#g; s#@STUBS@#$TOP/stubs/ldap#g" stubs/ldap/slapd.conf > "$RUN/slapd.conf"
+        slapadd -f "$RUN/slapd.conf" -l stubs/ldap/users.ldif
+        slapd -f "$RUN/slapd.conf" -h ldap://127.0.0.1:3890/
+    fi
     dotnet "$RUN/sqlserver/SqlServerStub.dll" 14330 "$RUN/vote.db" "$WEB/app_data/schema.sql" > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
     (cd "$WEB" && exec fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI) > "$RUN/fastcgi.log" 2>&1 &
@@ -32,7 +41,7 @@ start() {
 
 stop() {
     nginx -c "$RUN/nginx.conf" -p "$RUN" -s stop 2>/dev/null || true
-    for p in fastcgi sqlserver; do
+    for p in fastcgi sqlserver slapd; do
         [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
         rm -f "$RUN/$p.pid"
     done
@@ -49,11 +58,12 @@ case "$1" in
     test)
         build
         dotnet build -nologo -v q tests -o "$RUN/tests"
-        stop
-        rm -f "$RUN/vote.db"
-        start
         trap stop EXIT
-        mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" "$RUN/tests/Vote.Tests.dll" -noshadow
+        xunit="mono ${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe $RUN/tests/Vote.Tests.dll -noshadow"
+        stop; rm -f "$RUN/vote.db"; AD=0 start
+        $xunit -noclass Vote.Tests.DirectoryTests
+        stop; rm -f "$RUN/vote.db"; AD=1 start
+        $xunit -class Vote.Tests.DirectoryTests
         ;;
     *)
         echo "usage: bash site.sh start|test"; exit 2

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace Vote.Tests
@@ -18,9 +20,14 @@ namespace Vote.Tests
         public int Status;
         public List<string> Visited = new List<string>();
 
-        public Browser()
+        // account: the directory account the visitor signs in as, in directory (AD) mode.
+        public Browser(string account = null)
         {
             client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false });
+            if (account != null)
+            {
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(account + ":pw")));
+            }
         }
 
         public string Get(string path)

@@ -1,0 +1,56 @@
+using System.Data;
+using System.Linq;
+using Xunit;
+
+namespace Vote.Tests
+{
+    // Run with the site in directory (AD) mode: AD=1, see site.sh.
+    public class DirectoryTests
+    {
+        public DirectoryTests()
+        {
+            Db.Context();
+        }
+
+        static DataRow User(string username)
+        {
+            return Db.Table("select * from users_users where username=@p0", username).Rows[0];
+        }
+
+        [Fact]
+        public void DirectoryAccountIsGreetedAndRecordedOnce()
+        {
+            Browser b = new Browser("liuna");
+            b.Get("vote/votes.aspx?sid=-1");
+            b.Get("vote/votes.aspx?sid=-1");
+            Assert.Contains("您好,<a href=../myprofile.aspx >刘娜</a>", b.Html);
+            new Browser("liuna").Get("vote/votes.aspx?sid=-1");
+            Assert.Equal(1, Db.Table("select * from users_users where username='liuna'").Rows.Count);
+            DataRow u = User("liuna");
+            Assert.Equal(new object[] { "刘娜", "B202", "010-1002", "010-2002", "liuna@vote.local", "秘书" }, new[] { "displayname", "office", "fax", "tel", "email", "title" }.Select(c => u[c]));
+            Assert.True((int)u["logintimes"] > 0);
+        }
+
+        [Fact]
+        public void InitDataCopiesAllDirectoryUsersAndUpdateUserADKeepsTheirOtherFields()
+        {
+            UsersHelper.InitData();
+            Assert.Equal(new[] { "张伟", "陈杰" }, Db.Column("select displayname from users_users where username in ('zhangwei', 'chenjie') order by uid"));
+            int uid = (int)User("chenjie")["uid"];
+            UsersHelper.UpdateUserAD(uid, "研发部", "E9", "images/me.jpg", "男", "简介");
+            DataRow u = User("chenjie");
+            Assert.Equal(new object[] { "研发部", "E9", "images/me.jpg", "男", "简介", "工程师" }, new[] { "department", "staffcode", "avtor", "sex", "intro", "title" }.Select(c => u[c]));
+        }
+
+        [Fact]
+        public void UsersEditRefusesUpdatesInDirectoryMode()
+        {
+            UsersHelper.InitData();
+            Browser b = new Browser("zhangwei");
+            b.Get("admin/usersEdit.aspx?id=" + User("zhangwei")["uid"]);
+            b.Submit("txt_title", "总监", "update", "更新");
+            Assert.Contains("AD模式下，请联系管理员到Windows Server上修改", b.Html);
+            Assert.Equal("经理", User("zhangwei")["title"]);
+        }
+    }
+}
