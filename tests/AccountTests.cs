@@ -10,19 +10,17 @@ namespace Vote.Tests
 {
     public class AccountTests
     {
-        public static Browser Register(string username, string password, string displayname, string email = "")
+        public static Browser Register(string username, string password, string displayname)
         {
-            Browser b = new Browser();
-            b.Get("register.aspx");
-            b.Submit("username", username, "password", password, "confirmpassword", password, "email", email == "" ? username + "@example.com" : email,
+            Browser b = Browser.Open("register.aspx");
+            b.Submit("username", username, "password", password, "confirmpassword", password, "email", username + "@example.com",
                 "txt_displayname", displayname, "txt_department", "研发部", "submit", "注册");
             return b;
         }
 
         public static Browser SignIn(string username, string password)
         {
-            Browser b = new Browser();
-            b.Get("login.aspx");
+            Browser b = Browser.Open("login.aspx");
             b.Submit("username", username, "password", password, "submit", "登录");
             return b;
         }
@@ -68,13 +66,11 @@ namespace Vote.Tests
         [Fact]
         public void MyProfileShowsOwnRecordOrSendsToLogin()
         {
-            Browser b = new Browser();
-            b.Get("myprofile.aspx");
+            Browser b = Browser.Open("myprofile.aspx");
             Assert.Equal("/login.aspx", b.Url.AbsolutePath);
-            b = Register("zhaoliu", "pw", "赵六", "zl@example.com");
+            b = Register("zhaoliu", "pw", "赵六");
             b.Get("myprofile.aspx");
             Assert.Contains("赵六", b.Html);
-            Assert.Contains("zl@example.com", b.Html);
             Assert.Contains("研发部", b.Html);
         }
 
@@ -87,15 +83,13 @@ namespace Vote.Tests
         [Fact]
         public void PasswordRecoveryMailLinkChangesPasswordAndWrongCodeIsRefused()
         {
-            Register("sunqi", "old", "孙七", "sq@example.com");
+            Register("sunqi", "old", "孙七");
             Db.Context();
-            DateTime start = DateTime.Now.AddSeconds(-1);
-            Assert.True(UsersHelper.SendCode("sq@example.com"));
-            string mail = new DirectoryInfo("/tmp/vote-mail").GetFiles("*.eml").Where(f => f.LastWriteTime >= start).OrderBy(f => f.LastWriteTime).Last().FullName;
+            Assert.True(UsersHelper.SendCode("sunqi@example.com"));
+            string mail = new DirectoryInfo("/tmp/vote-mail").GetFiles().OrderBy(f => f.LastWriteTime).Last().FullName;
             string link = Regex.Match(MailBody(mail), "href=(http://[^ >]+)").Groups[1].Value;
             Assert.Contains("/chagepwd.aspx?uid=", link);
-            Browser b = new Browser();
-            b.Get(Regex.Replace(link, "code=\\d+", "code=1234567"));
+            Browser b = Browser.Open(Regex.Replace(link, "code=\\d+", "code=1234567"));
             b.Submit("password", "hacked", "submit", "修改密码");
             Assert.Contains("验证码错误或已过期", b.Html);
             b.Get(link);

@@ -30,8 +30,7 @@ namespace Vote.Tests
         [Fact]
         public void AboutAndDenyPagesOpen()
         {
-            Browser b = new Browser();
-            b.Get("admin/about.aspx");
+            Browser b = Browser.Open("admin/about.aspx");
             Assert.Contains("关于本系统", b.Html);
             b.Get("vote/deny.aspx");
             Assert.Equal(200, b.Status);

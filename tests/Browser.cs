@@ -9,7 +9,8 @@ using System.Text.RegularExpressions;
 
 namespace Vote.Tests
 {
-    // A visitor of the running site: keeps cookies, follows redirects, posts Web Forms back with their hidden fields.
+    // A visitor of the running site: cookies, redirects, Web Forms posted back with their hidden fields;
+    // account: a directory account to sign in as, in directory (AD) mode.
     public class Browser
     {
         public static readonly string Root = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
@@ -20,7 +21,6 @@ namespace Vote.Tests
         public int Status;
         public List<string> Visited = new List<string>();
 
-        // account: the directory account the visitor signs in as, in directory (AD) mode.
         public Browser(string account = null)
         {
             client = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false });
@@ -28,6 +28,13 @@ namespace Vote.Tests
             {
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(account + ":pw")));
             }
+        }
+
+        public static Browser Open(string path, string account = null)
+        {
+            Browser b = new Browser(account);
+            b.Get(path);
+            return b;
         }
 
         public string Get(string path)
@@ -38,11 +45,17 @@ namespace Vote.Tests
 
         public string Submit(params string[] fields)
         {
-            return Submit(null, fields);
+            return Post(null, fields);
         }
 
-        // Posts the page's hidden fields and the given name/value pairs, multipart when files are given.
-        public string Submit(Dictionary<string, Tuple<string, byte[]>> files, params string[] fields)
+        public string Upload(string field, string fileName, byte[] data, params string[] fields)
+        {
+            MultipartFormDataContent multipart = new MultipartFormDataContent();
+            multipart.Add(new ByteArrayContent(data), field, fileName);
+            return Post(multipart, fields);
+        }
+
+        string Post(MultipartFormDataContent multipart, string[] fields)
         {
             var form = Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"").Cast<Match>()
                 .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
@@ -50,16 +63,12 @@ namespace Vote.Tests
             {
                 form[fields[i]] = fields[i + 1];
             }
-            HttpContent content = new FormUrlEncodedContent(form);
-            if (files != null)
+            foreach (var f in multipart == null ? form.Take(0) : form)
             {
-                MultipartFormDataContent multipart = new MultipartFormDataContent();
-                foreach (var f in form) multipart.Add(new StringContent(f.Value), f.Key);
-                foreach (var f in files) multipart.Add(new ByteArrayContent(f.Value.Item2), f.Key, f.Value.Item1);
-                content = multipart;
+                multipart.Add(new StringContent(f.Value), f.Key);
             }
             Visited.Clear();
-            return Send(new HttpRequestMessage(HttpMethod.Post, Url) { Content = content });
+            return Send(new HttpRequestMessage(HttpMethod.Post, Url) { Content = (HttpContent)multipart ?? new FormUrlEncodedContent(form) });
         }
 
         // Clicks the index-th postback link with the given text (a GridView's Edit, Delete, Update ...).
@@ -69,19 +78,16 @@ namespace Vote.Tests
             return Submit(new[] { "__EVENTTARGET", m.Groups[1].Value, "__EVENTARGUMENT", m.Groups[2].Value }.Concat(fields).ToArray());
         }
 
-        // The names of the text inputs whose name starts with prefix.
         public string[] Inputs(string prefix)
         {
             return Regex.Matches(Html, "<input type=\"text\"[^>]* name=\"(" + Regex.Escape(prefix) + "[^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
         }
 
-        // The texts of the elements of the given class.
         public string[] Texts(string cssClass)
         {
             return Regex.Matches(Html, "class=\"" + cssClass + "\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
         }
 
-        // The texts of one column of a grid's data rows.
         public string[] Cells(string grid, int column)
         {
             string table = Regex.Match(Html, "<table[^>]*id=\"" + grid + "\".*?</table>", RegexOptions.Singleline).Value;

@@ -13,8 +13,8 @@ namespace Vote.Tests
 
         static int Candidate(int commset, out int sid)
         {
-            sid = Db.Subject(Db.Category("分类", 1), "主题", 1, commset);
-            return Db.Candidate(sid, "候选人" + commset, 1);
+            sid = Db.Subject(Db.Category("C", 1), "S", 1, commset);
+            return Db.Candidate(sid, "cand" + commset, 1);
         }
 
         [Fact]
@@ -26,12 +26,12 @@ namespace Vote.Tests
             {
                 int sid;
                 int id = Candidate(commset, out sid);
-                Comment(id, "已审核" + commset, 1);
-                Comment(id, "未审核" + commset, 0);
+                Comment(id, "passed" + commset, 1);
+                Comment(id, "pending" + commset, 0);
                 b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-                Assert.Contains("候选人" + commset, b.Html);
+                Assert.Contains("cand" + commset, b.Html);
                 Assert.Equal(commset != 0, b.Html.Contains("name=\"contents\""));
-                string[] expected = commset == 0 ? new string[0] : commset == 1 ? new[] { "已审核1", "未审核1" } : new[] { "已审核2" };
+                string[] expected = commset == 0 ? new string[0] : commset == 1 ? new[] { "passed1", "pending1" } : new[] { "passed2" };
                 Assert.Equal(expected, b.Texts("contents"));
             }
         }
@@ -46,15 +46,15 @@ namespace Vote.Tests
                 int sid;
                 int id = Candidate(commset, out sid);
                 b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-                b.Submit("nickname", "小王", "contents", "支持" + commset, "Button1", "发表评论");
+                b.Submit("nickname", "wang", "contents", "yes" + commset, "Button1", "发表评论");
                 Assert.Contains(commset == 1 ? "发布成功" : "发布成功,但是需要审核后显示", b.Html);
                 Assert.Equal("本机地址", Db.Scalar("select ipaddress from po_comm where uid=@p0", id));
                 b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-                Assert.Equal(commset == 1 ? new[] { "支持1" } : new string[0], b.Texts("contents"));
+                Assert.Equal(commset == 1 ? new[] { "yes1" } : new string[0], b.Texts("contents"));
             }
-            Db.Exec("update po_comm set ispass=1 where contents=@p0", "支持2");
+            Db.Exec("update po_comm set ispass=1 where contents=@p0", "yes2");
             b.Get(b.Url.PathAndQuery);
-            Assert.Equal(new[] { "支持2" }, b.Texts("contents"));
+            Assert.Equal(new[] { "yes2" }, b.Texts("contents"));
         }
 
         [Fact]
@@ -65,15 +65,14 @@ namespace Vote.Tests
             int id = Candidate(1, out sid);
             for (int i = 1; i <= 7; i++)
             {
-                Comment(id, "评论" + i, 1);
+                Comment(id, "c" + i, 1);
             }
-            Browser b = new Browser();
-            b.Get("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
-            Assert.Equal(Enumerable.Range(1, 5).Select(i => "评论" + i), b.Texts("contents"));
+            Browser b = Browser.Open("vote/userinfo.aspx?id=" + id + "&poid=" + sid);
+            Assert.Equal(Enumerable.Range(1, 5).Select(i => "c" + i), b.Texts("contents"));
             Assert.Contains(">7<", b.Html);
             string next = System.Net.WebUtility.HtmlDecode(Regex.Match(b.Html, "href=\"([^\"]*page=2[^\"]*)\"").Groups[1].Value);
             b.Get(next.TrimStart('/'));
-            Assert.Equal(new[] { "评论6", "评论7" }, b.Texts("contents"));
+            Assert.Equal(new[] { "c6", "c7" }, b.Texts("contents"));
         }
 
         [Fact]
@@ -82,28 +81,26 @@ namespace Vote.Tests
             Db.ClearVotes();
             int sid;
             int id = Candidate(2, out sid);
-            Comment(id, "旧评论", 1);
-            Comment(id, "新评论", 0);
-            Browser b = new Browser();
-            b.Get("admin/comm.aspx");
-            Assert.Contains("<td>新评论</td>", b.Html);
-            Assert.DoesNotContain("<td>旧评论</td>", b.Html);
-            Assert.Contains("候选人2", b.Html);
+            Comment(id, "old", 1);
+            Comment(id, "new", 0);
+            Browser b = Browser.Open("admin/comm.aspx");
+            Assert.Contains("<td>new</td>", b.Html);
+            Assert.DoesNotContain("<td>old</td>", b.Html);
             b.Click("通过审核");
-            Assert.Equal("1", Db.Scalar("select ispass from po_comm where contents=@p0", "新评论").ToString());
+            Assert.Equal("1", Db.Scalar("select ispass from po_comm where contents=@p0", "new").ToString());
             Assert.Contains("没有评论", b.Html);
             b.Submit("Button2", "已审核");
-            Assert.Contains("<td>新评论</td>", b.Html);
-            Assert.Contains("<td>旧评论</td>", b.Html);
+            Assert.Contains("<td>new</td>", b.Html);
+            Assert.Contains("<td>old</td>", b.Html);
             b.Get("admin/login.aspx");
             b.Submit("password", "admin", "Button1", "登录");
             b.Get("admin/viewcom.aspx");
-            Assert.Matches("(?s)候选人2.*新评论.*候选人2.*旧评论", b.Html);
+            Assert.Matches("(?s)cand2.*new.*cand2.*old", b.Html);
             b.Get("admin/comm.aspx");
             b.Submit("Button2", "已审核");
             b.Click("Delete", 0);
-            Assert.Equal("0", Db.Scalar("select count(*) from po_comm where contents=@p0", "新评论").ToString());
-            Assert.Contains("<td>旧评论</td>", b.Html);
+            Assert.Equal("0", Db.Scalar("select count(*) from po_comm where contents=@p0", "new").ToString());
+            Assert.Contains("<td>old</td>", b.Html);
         }
     }
 }

@@ -81,6 +81,7 @@ namespace Vote.Tests
         public static void Context(params HttpCookie[] cookies)
         {
             HttpRequest request = new HttpRequest("", Browser.Root, "");
+            request.ContentEncoding = System.Text.Encoding.UTF8;
             foreach (HttpCookie c in cookies)
             {
                 request.Cookies.Add(c);

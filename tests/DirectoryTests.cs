@@ -20,8 +20,7 @@ namespace Vote.Tests
         [Fact]
         public void DirectoryAccountIsGreetedAndRecordedOnce()
         {
-            Browser b = new Browser("liuna");
-            b.Get("vote/votes.aspx?sid=-1");
+            Browser b = Browser.Open("vote/votes.aspx?sid=-1", "liuna");
             b.Get("vote/votes.aspx?sid=-1");
             Assert.Contains("您好,<a href=../myprofile.aspx >刘娜</a>", b.Html);
             new Browser("liuna").Get("vote/votes.aspx?sid=-1");
@@ -46,8 +45,7 @@ namespace Vote.Tests
         public void UsersEditRefusesUpdatesInDirectoryMode()
         {
             UsersHelper.InitData();
-            Browser b = new Browser("zhangwei");
-            b.Get("admin/usersEdit.aspx?id=" + User("zhangwei")["uid"]);
+            Browser b = Browser.Open("admin/usersEdit.aspx?id=" + User("zhangwei")["uid"], "zhangwei");
             b.Submit("txt_title", "总监", "update", "更新");
             Assert.Contains("AD模式下，请联系管理员到Windows Server上修改", b.Html);
             Assert.Equal("经理", User("zhangwei")["title"]);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -25,13 +24,17 @@ namespace Vote.Tests
 
         static readonly string[] Head = { "姓名", "员工号", "部门", "密码" };
 
-        // Posts the file to imports.aspx; the .xls comes from tests/data, made by a spreadsheet program.
+        // data/voters.xls: an Excel 97 (BIFF8) workbook stream, without the compound-document wrapper Excel adds.
         static Browser Import(string file, byte[] data, params string[] fields)
         {
-            Browser b = new Browser();
-            b.Get("admin/imports.aspx");
-            var files = file == null ? null : new Dictionary<string, Tuple<string, byte[]>> { { "fudExcel", Tuple.Create(file, data ?? File.ReadAllBytes(Db.WebRoot + "../../../tests/data/" + file)) } };
-            b.Submit(files, fields.Concat(new[] { "Button1", "导入" }).ToArray());
+            Browser b = Browser.Open("admin/imports.aspx");
+            fields = fields.Concat(new[] { "Button1", "导入" }).ToArray();
+            if (file == null)
+            {
+                b.Submit(fields);
+                return b;
+            }
+            b.Upload("fudExcel", file, data ?? File.ReadAllBytes(Db.WebRoot + "../../../tests/data/" + file), fields);
             return b;
         }
 
@@ -41,8 +44,7 @@ namespace Vote.Tests
             Db.Exec("delete from vote_users");
             Assert.Contains("alert('导入成功');location.href='voteuser.aspx'", Import("voters.xlsx", Xlsx("投票人员模板", Head, new[] { "张一", "E001", "研发部", "111" }, new[] { "张二", "", "市场部", "222" }, new[] { "张三", "E003", "财务部", "333" })).Html);
             Import("voters.xls", null);
-            Browser b = new Browser();
-            b.Get("admin/voteuser.aspx");
+            Browser b = Browser.Open("admin/voteuser.aspx");
             Assert.Equal(new[] { "张一", "张三", "李一", "李二" }, b.Cells("GridView1", 0));
             Assert.Equal(new[] { "E001", "E003", "E101", "E102" }, b.Cells("GridView1", 1));
             Assert.Equal("333", Db.Scalar("select pwd from vote_users where staffcode='E003'"));

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -12,10 +11,9 @@ namespace Vote.Tests
     public class VoteAdminTests
     {
         // Inserts two rows through DetailsView1, renames the first listed, deletes the other (votecategory.aspx, dept.aspx).
-        public static void InsertEditDelete(string page, string first, string second, string renamed)
+        internal static void InsertEditDelete(string page, string first, string second, string renamed)
         {
-            Browser b = new Browser();
-            b.Get(page);
+            Browser b = Browser.Open(page);
             string[] fields = b.Inputs("DetailsView1$");
             b.Click("Insert", 0, fields[0], first, fields[1], "2");
             b.Click("Insert", 0, fields[0], second, fields[1], "1");
@@ -32,73 +30,70 @@ namespace Vote.Tests
         public void CategoriesAreInsertedListedEditedAndDeleted()
         {
             Db.ClearVotes();
-            InsertEditDelete("admin/votecategory.aspx", "甲类", "乙类", "丙类");
-            Assert.Equal("3", Db.Scalar("select orderid from vote_category where name=@p0", "丙类").ToString());
+            InsertEditDelete("admin/votecategory.aspx", "CatA", "CatB", "CatC");
+            Assert.Equal("3", Db.Scalar("select orderid from vote_category where name=@p0", "CatC").ToString());
         }
 
         [Fact]
         public void SubjectsAreInsertedInTheirCategoriesEditedAndDeleted()
         {
             Db.ClearVotes();
-            int a = Db.Category("甲类", 1);
-            int c = Db.Category("乙类", 2);
-            Browser b = new Browser();
-            b.Get("admin/votedate.aspx");
+            int a = Db.Category("CatA", 1);
+            int c = Db.Category("CatB", 2);
+            Browser b = Browser.Open("admin/votedate.aspx");
             string[] fields = b.Inputs("DetailsView1$");
-            b.Click("Insert", 0, "DetailsView1$ddl_catid", c.ToString(), "DetailsView1$ddl_commset", "2", fields[0], "乙类主题", fields[1], "1");
-            b.Click("Insert", 0, "DetailsView1$ddl_catid", a.ToString(), "DetailsView1$ddl_commset", "1", fields[0], "甲类主题", fields[1], "0");
-            Assert.Equal(new[] { "甲类主题", "乙类主题" }, b.Cells("GridView1", 1));
-            Assert.Equal(new[] { "甲类", "乙类" }, b.Cells("GridView1", 2));
+            b.Click("Insert", 0, "DetailsView1$ddl_catid", c.ToString(), "DetailsView1$ddl_commset", "2", fields[0], "SubB", fields[1], "1");
+            b.Click("Insert", 0, "DetailsView1$ddl_catid", a.ToString(), "DetailsView1$ddl_commset", "1", fields[0], "SubA", fields[1], "0");
+            Assert.Equal(new[] { "SubA", "SubB" }, b.Cells("GridView1", 1));
+            Assert.Equal(new[] { "CatA", "CatB" }, b.Cells("GridView1", 2));
             Assert.Equal(new[] { "1", "2" }, b.Cells("GridView1", 3));
             b.Click("Edit", 1);
             string[] edit = b.Inputs("GridView1$");
-            b.Click("Update", 0, edit[0], "乙类新主题", edit[1], "0", edit[2], "1");
-            Assert.Equal("0", Db.Scalar("select commset from vote_subject where votename=@p0 and catid=@p1", "乙类新主题", c).ToString());
+            b.Click("Update", 0, edit[0], "SubB2", edit[1], "0", edit[2], "1");
+            Assert.Equal("0", Db.Scalar("select commset from vote_subject where votename=@p0 and catid=@p1", "SubB2", c).ToString());
             b.Click("Delete", 0);
-            Assert.Equal(new[] { "乙类新主题" }, b.Cells("GridView1", 1));
+            Assert.Equal(new[] { "SubB2" }, b.Cells("GridView1", 1));
         }
 
         [Fact]
         public void SettingCurrentSubjectLeavesOtherCategoryAlone()
         {
             Db.ClearVotes();
-            int a = Db.Category("甲类", 1);
-            int c = Db.Category("乙类", 2);
-            Db.Subject(a, "甲一", 1);
-            Db.Subject(a, "甲二", 0);
-            Db.Subject(c, "乙一", 1);
-            Browser b = new Browser();
-            b.Get("admin/currentvote.aspx");
-            Assert.Equal(new[] { "甲二", "甲一" }, b.Cells("GridView1", 0));
+            int a = Db.Category("CatA", 1);
+            int c = Db.Category("CatB", 2);
+            Db.Subject(a, "A1", 1);
+            Db.Subject(a, "A2", 0);
+            Db.Subject(c, "B1", 1);
+            Browser b = Browser.Open("admin/currentvote.aspx");
+            Assert.Equal(new[] { "A2", "A1" }, b.Cells("GridView1", 0));
             Assert.Matches("(?s)ImageButton1[^>]*src=\"style/gray.jpg\".*ImageButton1[^>]*src=\"style/green.jpg\"", b.Html);
             string button = Regex.Match(b.Html, "name=\"([^\"]*ImageButton1)\"").Groups[1].Value;
             b.Submit(button + ".x", "3", button + ".y", "3");
             Assert.Equal(new[] { "0", "1", "1" }, Db.Column("select iscurrent from vote_subject order by id"));
             Assert.Matches("(?s)ImageButton1[^>]*src=\"style/green.jpg\".*ImageButton1[^>]*src=\"style/gray.jpg\"", b.Html);
             b.Submit("DropDownList1", c.ToString(), "__EVENTTARGET", "DropDownList1");
-            Assert.Equal(new[] { "乙一" }, b.Cells("GridView1", 0));
+            Assert.Equal(new[] { "B1" }, b.Cells("GridView1", 0));
         }
 
         [Fact]
         public void CandidateListOrdersByOrderOrPollingPerSubject()
         {
             Db.ClearVotes();
-            int sid = Db.Subject(Db.Category("甲类", 1), "甲主题", 1);
-            Db.Candidate(sid, "甲", 1, 5);
-            Db.Candidate(sid, "乙", 2, 9);
-            Db.Candidate(sid, "丙", 3, 1);
-            int other = Db.Category("乙类", 2);
-            Db.Candidate(Db.Subject(other, "乙主题", 1), "丁", 1);
-            Browser b = new Browser();
-            b.Get("admin/staff_list.aspx");
-            Assert.Equal(new[] { "甲", "乙", "丙" }, b.Texts("name"));
+            int sid = Db.Subject(Db.Category("CatA", 1), "SubA", 1);
+            Db.Candidate(sid, "c1", 1, 5);
+            Db.Candidate(sid, "c2", 2, 9);
+            Db.Candidate(sid, "c3", 3, 1);
+            int other = Db.Category("CatB", 2);
+            Db.Candidate(Db.Subject(other, "SubB", 1), "c4", 1);
+            Browser b = Browser.Open("admin/staff_list.aspx");
+            Assert.Equal(new[] { "c1", "c2", "c3" }, b.Texts("name"));
             Assert.Contains("AddStaff.aspx?id=", b.Html);
             b.Submit("lb2", "按票数");
-            Assert.Equal(new[] { "乙", "甲", "丙" }, b.Texts("name"));
+            Assert.Equal(new[] { "c2", "c1", "c3" }, b.Texts("name"));
             b.Submit("lb1", "按排序");
-            Assert.Equal(new[] { "甲", "乙", "丙" }, b.Texts("name"));
+            Assert.Equal(new[] { "c1", "c2", "c3" }, b.Texts("name"));
             b.Submit("ddl_cat", other.ToString(), "__EVENTTARGET", "ddl_cat");
-            Assert.Equal(new[] { "丁" }, b.Texts("name"));
+            Assert.Equal(new[] { "c4" }, b.Texts("name"));
         }
 
         static string AddCandidate(Browser b, string name, string dept)
@@ -110,22 +105,21 @@ namespace Vote.Tests
         public void CandidateIsAddedEditedAndDeletedAndDuplicateRefused()
         {
             Db.ClearVotes();
-            int sid = Db.Subject(Db.Category("甲类", 1), "甲主题", 1);
-            Browser b = new Browser();
-            b.Get("admin/AddStaff.aspx");
-            Assert.Contains("操作成功", AddCandidate(b, "张三", "研发部"));
-            AddCandidate(b, "李四", "市场部");
-            Assert.Contains("用户名已经存在", AddCandidate(b, "张三", "市场部"));
-            Assert.Equal(new[] { "研发部", "市场部" }, Db.Column("select dept from vote_candidate where sid=@p0", sid));
-            string id = Db.Scalar("select id from vote_candidate where username=@p0", "张三").ToString();
+            int sid = Db.Subject(Db.Category("CatA", 1), "SubA", 1);
+            Browser b = Browser.Open("admin/AddStaff.aspx");
+            Assert.Contains("操作成功", AddCandidate(b, "zhang", "RD"));
+            AddCandidate(b, "li", "Sales");
+            Assert.Contains("用户名已经存在", AddCandidate(b, "zhang", "Sales"));
+            Assert.Equal(new[] { "RD", "Sales" }, Db.Column("select dept from vote_candidate where sid=@p0", sid));
+            string id = Db.Scalar("select id from vote_candidate where username=@p0", "zhang").ToString();
             b.Get("admin/AddStaff.aspx?id=" + id);
-            Assert.Contains("value=\"研发部\"", b.Html);
-            b.Submit("dept", "财务部", "updateBTN", "更新");
+            Assert.Contains("value=\"RD\"", b.Html);
+            b.Submit("dept", "Fin", "updateBTN", "更新");
             Assert.Contains("location.href='staff_list.aspx'", b.Html);
-            Assert.Equal("财务部", Db.Scalar("select dept from vote_candidate where id=@p0", id));
+            Assert.Equal("Fin", Db.Scalar("select dept from vote_candidate where id=@p0", id));
             b.Get("admin/AddStaff.aspx?id=" + id);
             b.Submit("cancelBTN", "删除");
-            Assert.Equal(new[] { "李四" }, Db.Column("select username from vote_candidate"));
+            Assert.Equal(new[] { "li" }, Db.Column("select username from vote_candidate"));
         }
 
         [Fact]
@@ -133,9 +127,8 @@ namespace Vote.Tests
         {
             MemoryStream png = new MemoryStream();
             new Bitmap(200, 200).Save(png, ImageFormat.Png);
-            Browser b = new Browser();
-            b.Get("admin/upload.aspx");
-            b.Submit(new Dictionary<string, Tuple<string, byte[]>> { { "fudPhoto", Tuple.Create("photo.png", png.ToArray()) } }, "btnUpload", "上传");
+            Browser b = Browser.Open("admin/upload.aspx");
+            b.Upload("fudPhoto", "photo.png", png.ToArray(), "btnUpload", "上传");
             Assert.Equal("/admin/upload2.aspx", b.Url.AbsolutePath);
             string big = Regex.Match(b.Html, "src='(/uploads/" + DateTime.Now.ToString("yyyy-MM") + "/[^']+)'").Groups[1].Value;
             Assert.True(File.Exists(Db.WebRoot + big));

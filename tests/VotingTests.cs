@@ -7,28 +7,18 @@ namespace Vote.Tests
     public class VotingTests
     {
         [Fact]
-        public void HomeRedirectsToCurrentSubjectOfFirstCategory()
+        public void HomeRedirectsToCurrentSubjectOfFirstCategoryElseNewestElseMinusOne()
         {
             Db.ClearVotes();
-            int second = Db.Category("第二类", 2);
-            int first = Db.Category("第一类", 1);
-            Db.Subject(second, "二类当前", 1);
-            int current = Db.Subject(first, "一类当前", 1);
-            Db.Subject(first, "一类往期", 0);
-            Browser b = new Browser();
-            b.Get("");
+            int second = Db.Category("B", 2);
+            int first = Db.Category("A", 1);
+            Db.Subject(second, "B1", 1);
+            int current = Db.Subject(first, "A1", 1);
+            int newest = Db.Subject(first, "A2", 0);
+            Browser b = Browser.Open("");
             Assert.Equal("/vote/votes.aspx?sid=" + current, b.Url.PathAndQuery);
             Assert.Contains("/vote/", b.Visited);
-        }
-
-        [Fact]
-        public void HomeRedirectsToNewestSubjectWithoutCurrentAndToMinusOneWithout()
-        {
-            Db.ClearVotes();
-            int cat = Db.Category("分类", 1);
-            Db.Subject(cat, "旧", 0);
-            int newest = Db.Subject(cat, "新", 0);
-            Browser b = new Browser();
+            Db.Exec("update vote_subject set iscurrent=0");
             b.Get("");
             Assert.Equal("/vote/votes.aspx?sid=" + newest, b.Url.PathAndQuery);
             Db.ClearVotes();
@@ -48,8 +38,7 @@ namespace Vote.Tests
             }
             int other = Db.Subject(Db.Category("其他", 2), "其他主题", 0);
             Db.Candidate(other, "别的", 0);
-            Browser b = new Browser();
-            b.Get("vote/votes.aspx?sid=" + sid);
+            Browser b = Browser.Open("vote/votes.aspx?sid=" + sid);
             Assert.Equal(Enumerable.Range(1, 8).Select(i => "候选" + i), b.Texts("name"));
             Assert.Contains("userinfo.aspx?id=", b.Html);
             Assert.Contains("&amp;poid=" + sid, b.Html);
@@ -68,8 +57,7 @@ namespace Vote.Tests
             Db.Candidate(past, "甲", 1, 12);
             Db.Candidate(current, "乙", 2, 30);
             Db.Candidate(current, "丙", 1, 7);
-            Browser b = new Browser();
-            b.Get("vote/result.aspx?sid=" + past);
+            Browser b = Browser.Open("vote/result.aspx?sid=" + past);
             Assert.Equal(new[] { "甲" }, b.Texts("name"));
             Assert.Contains(">12<", b.Html);
             b.Get("vote/result.aspx");
