@@ -48,7 +48,7 @@ namespace Vote.Tests
             Assert.StartsWith("/vote/votes.aspx", b.Url.PathAndQuery);
             Assert.Contains("您好,<a href=../myprofile.aspx >李四</a>", b.Html);
             Assert.DoesNotContain("管理中心", b.Html);
-            Db.Exec("insert into users_usersinroles(uid, rolename) values((select uid from users_users where username=@p0), 'administrators')", "lisi");
+            Db.Exec("insert into users_usersinroles(uid, rolename) values((select uid from users_users where username=@p0), @p1)", "lisi", "administrators");
             b = SignIn("lisi", "secret");
             Assert.Contains("<a href='../admin/'>管理中心</a>", b.Html);
         }

@@ -8,7 +8,7 @@ namespace Vote.Tests
     {
         static int Comment(int candidate, string contents, int ispass)
         {
-            return Db.Insert("insert into po_comm(uid, ip, ipaddress, createdate, contents, nickname, ispass) values(@p0, '127.0.0.1', '本机地址', getdate(), @p1, '网友', @p2)", candidate, contents, ispass);
+            return Db.Insert("insert into po_comm(uid, ip, ipaddress, createdate, contents, nickname, ispass) values(@p0, @p1, @p2, getdate(), @p3, @p4, @p5)", candidate, "127.0.0.1", "本机地址", contents, "网友", ispass);
         }
 
         static int Candidate(int commset, out int sid)

@@ -56,8 +56,8 @@ namespace Vote.Tests
 
         public static int Candidate(int sid, string username, int orderid, int polling = 0)
         {
-            return Insert("insert into vote_candidate(username, staffcode, dept, intro, image_small, image_big, orderid, sid, polling) values(@p0, @p1, @p2, @p3, '', '', @p4, @p5, @p6)",
-                username, "S" + orderid, "研发部", "简介" + username, orderid, sid, polling);
+            return Insert("insert into vote_candidate(username, staffcode, dept, intro, image_small, image_big, orderid, sid, polling) values(@p0, @p1, @p2, @p3, @p4, @p4, @p5, @p6, @p7)",
+                username, "S" + orderid, "研发部", "简介" + username, "", orderid, sid, polling);
         }
 
         // In-process calls run inside the site's application: its web root, its web.config.

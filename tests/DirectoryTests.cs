@@ -24,7 +24,7 @@ namespace Vote.Tests
             b.Get("vote/votes.aspx?sid=-1");
             Assert.Contains("您好,<a href=../myprofile.aspx >刘娜</a>", b.Html);
             new Browser("liuna").Get("vote/votes.aspx?sid=-1");
-            Assert.Equal(1, Db.Table("select * from users_users where username='liuna'").Rows.Count);
+            Assert.Single(Db.Column("select uid from users_users where username=@p0", "liuna"));
             DataRow u = User("liuna");
             Assert.Equal(new object[] { "刘娜", "B202", "010-1002", "010-2002", "liuna@vote.local", "秘书" }, new[] { "displayname", "office", "fax", "tel", "email", "title" }.Select(c => u[c]));
             Assert.True((int)u["logintimes"] > 0);
@@ -34,7 +34,7 @@ namespace Vote.Tests
         public void InitDataCopiesAllDirectoryUsersAndUpdateUserADKeepsTheirOtherFields()
         {
             UsersHelper.InitData();
-            Assert.Equal(new[] { "张伟", "陈杰" }, Db.Column("select displayname from users_users where username in ('zhangwei', 'chenjie') order by uid"));
+            Assert.Equal(new[] { "张伟", "陈杰" }, Db.Column("select displayname from users_users where username in (@p0, @p1) order by uid", "zhangwei", "chenjie"));
             int uid = (int)User("chenjie")["uid"];
             UsersHelper.UpdateUserAD(uid, "研发部", "E9", "images/me.jpg", "男", "简介");
             DataRow u = User("chenjie");

@@ -47,7 +47,7 @@ namespace Vote.Tests
             Browser b = Browser.Open("admin/voteuser.aspx");
             Assert.Equal(new[] { "张一", "张三", "李一", "李二" }, b.Cells("GridView1", 0));
             Assert.Equal(new[] { "E001", "E003", "E101", "E102" }, b.Cells("GridView1", 1));
-            Assert.Equal("333", Db.Scalar("select pwd from vote_users where staffcode='E003'"));
+            Assert.Equal("333", Db.Scalar("select pwd from vote_users where staffcode=@p0", "E003"));
             Import("voters.xls", null, "cb_deleteannual", "on");
             b.Get("admin/voteuser.aspx");
             Assert.Equal(new[] { "李一", "李二" }, b.Cells("GridView1", 0));

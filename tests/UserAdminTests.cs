@@ -20,7 +20,7 @@ namespace Vote.Tests
         [Fact]
         public void UserIsAddedShownUpdatedWithFlagsAndDeleted()
         {
-            Db.Exec("delete from users_dept; insert into users_dept(catname, orderid) values('Fin', 2); insert into users_dept(catname, orderid) values('HR', 1)");
+            Db.Exec("delete from users_dept; insert into users_dept(catname, orderid) values(@p0, 2); insert into users_dept(catname, orderid) values(@p1, 1)", "Fin", "HR");
             Browser b = new Browser();
             AddUser(b, "edit1", "Edit1");
             Assert.Contains("添加成功", b.Html);

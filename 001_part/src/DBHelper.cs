@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -5,14 +6,18 @@ public class DBHelper
 {
     public static readonly DBHelper Instance = new DBHelper();
 
-    SqlCommand CreateCommand(SqlConnection con, string sql, SqlParameter[] parm)
+    T Execute<T>(string sql, SqlParameter[] parm, Func<SqlCommand, T> run)
     {
-        SqlCommand cmd = new SqlCommand(sql, con);
-        if (parm != null)
+        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
         {
-            cmd.Parameters.AddRange(parm);
+            SqlCommand cmd = new SqlCommand(sql, con);
+            if (parm != null)
+            {
+                cmd.Parameters.AddRange(parm);
+            }
+            con.Open();
+            return run(cmd);
         }
-        return cmd;
     }
 
     public object ExeScalar(string sql)
@@ -22,13 +27,7 @@ public class DBHelper
 
     public object ExeScalar(string sql, SqlParameter[] parm)
     {
-        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
-        {
-            con.Open();
-            SqlCommand cmd = CreateCommand(con, sql, parm);
-            object o = cmd.ExecuteScalar();
-            return o;
-        }
+        return Execute(sql, parm, cmd => cmd.ExecuteScalar());
     }
 
     public int ExeNonquery(string sql)
@@ -38,13 +37,7 @@ public class DBHelper
 
     public int ExeNonquery(string sql, SqlParameter[] parm)
     {
-        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
-        {
-            con.Open();
-            SqlCommand cmd = CreateCommand(con, sql, parm);
-            int n = cmd.ExecuteNonQuery();
-            return n;
-        }
+        return Execute(sql, parm, cmd => cmd.ExecuteNonQuery());
     }
 
     public DataSet ExeDataSet(string sql)
@@ -54,12 +47,11 @@ public class DBHelper
 
     public DataSet ExeDataSet(string sql, SqlParameter[] parm)
     {
-        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        return Execute(sql, parm, cmd =>
         {
             DataSet ds = new DataSet();
-            SqlCommand cmd = CreateCommand(con, sql, parm);
             new SqlDataAdapter(cmd).Fill(ds);
             return ds;
-        }
+        });
     }
 }

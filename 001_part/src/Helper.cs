@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Net.Configuration;
 using System.Net.Mail;
@@ -91,13 +92,17 @@ public class Helper
 
     public static void Refresh(string prefix)
     {
+        List<string> keys = new List<string>();
         foreach (DictionaryEntry de in HttpRuntime.Cache)
         {
-            string key = de.Key.ToString();
-            if (key.StartsWith(prefix))
+            if (de.Key.ToString().StartsWith(prefix))
             {
-                HttpRuntime.Cache.Remove(key);
+                keys.Add(de.Key.ToString());
             }
+        }
+        foreach (string key in keys)
+        {
+            HttpRuntime.Cache.Remove(key);
         }
     }
 

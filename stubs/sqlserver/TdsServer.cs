@@ -411,7 +411,9 @@ class TdsServer
             {
                 string table = t[2];
                 int n = Command("delete from " + table).ExecuteNonQuery();
-                Command("delete from sqlite_sequence where name='" + table.Trim('[', ']') + "'").ExecuteNonQuery();
+                SqliteCommand sequence = Command("delete from sqlite_sequence where name=$table");
+                sequence.Parameters.AddWithValue("$table", table.Trim('[', ']'));
+                sequence.ExecuteNonQuery();
                 o.Done(rpc ? (byte)0xFF : (byte)0xFD, 0, 0, true);
                 return;
             }
