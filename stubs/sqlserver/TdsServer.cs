@@ -90,8 +90,9 @@ class TdsServer
                     o.Send(stream, packetSize);
                 }
             }
-            catch (IOException)
+            catch (Exception e)
             {
+                Console.WriteLine("connection closed: " + e.Message);
             }
         }
     }
