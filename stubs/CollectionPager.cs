@@ -10,18 +10,11 @@ namespace SiteUtils
     public class CollectionPager : Control
     {
         int pageSize = 10;
-        string queryStringKey = "page";
 
         public int PageSize
         {
             get { return pageSize; }
             set { pageSize = value; }
-        }
-
-        public string QueryStringKey
-        {
-            get { return queryStringKey; }
-            set { queryStringKey = value; }
         }
 
         public ICollection DataSource { get; set; }
@@ -36,7 +29,7 @@ namespace SiteUtils
             get
             {
                 int page;
-                if (!int.TryParse(Page.Request.QueryString[QueryStringKey], out page) || page < 1)
+                if (!int.TryParse(Page.Request.QueryString["page"], out page) || page < 1)
                 {
                     page = 1;
                 }
@@ -71,7 +64,7 @@ namespace SiteUtils
                     continue;
                 }
                 var query = HttpUtility.ParseQueryString(Page.Request.Url.Query);
-                query[QueryStringKey] = i.ToString();
+                query["page"] = i.ToString();
                 writer.Write("<a class=\"pager\" href=\"" + HttpUtility.HtmlAttributeEncode(Page.Request.Path + "?" + query) + "\">" + i + "</a> ");
             }
         }

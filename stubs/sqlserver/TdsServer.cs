@@ -173,7 +173,7 @@ class TdsServer
         byte type = r.ReadByte();
         switch (type)
         {
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E:
+            case 0x26: case 0x68: case 0x6D: case 0x6F:
                 {
                     r.ReadByte();
                     int len = r.ReadByte();
@@ -181,7 +181,6 @@ class TdsServer
                     byte[] b = r.ReadBytes(len);
                     if (type == 0x6D) return len == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
                     if (type == 0x6F) return Output.FormatDate(new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds(BitConverter.ToUInt32(b, 4) / 0.3));
-                    if (type == 0x6E) return (len == 4 ? BitConverter.ToInt32(b, 0) : ((long)BitConverter.ToInt32(b, 0) << 32 | BitConverter.ToUInt32(b, 4))) / 10000.0;
                     long v = 0;
                     for (int i = len - 1; i >= 0; i--) v = v << 8 | b[i];
                     return len == 1 ? v : len == 2 ? (short)v : len == 4 ? (int)v : v;
@@ -209,11 +208,10 @@ class TdsServer
                     int days = b[len - 3] | b[len - 2] << 8 | b[len - 1] << 16;
                     return Output.FormatDate(new DateTime(1, 1, 1).AddDays(days).AddTicks(t * (long)Math.Pow(10, 7 - scale)));
                 }
-            case 0xE7: case 0xA7: case 0xEF: case 0xAF: case 0xA5: case 0xAD:
+            case 0xE7: case 0xA7:
                 {
                     int max = r.ReadUInt16();
-                    bool text = type != 0xA5 && type != 0xAD;
-                    if (text) r.ReadBytes(5);
+                    r.ReadBytes(5);
                     byte[] data;
                     if (max == 0xFFFF)
                     {
@@ -228,8 +226,7 @@ class TdsServer
                         if (len == 0xFFFF) return null;
                         data = r.ReadBytes(len);
                     }
-                    if (!text) return data;
-                    return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(data) : Encoding.UTF8.GetString(data);
+                    return type == 0xE7 ? Encoding.Unicode.GetString(data) : Encoding.UTF8.GetString(data);
                 }
             default:
                 throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
