@@ -40,6 +40,7 @@ start() {
 }
 
 stop() {
+    rm -f "$WEB/ad.config"
     nginx -c "$RUN/nginx.conf" -p "$RUN" -s stop 2>/dev/null || true
     for p in fastcgi sqlserver slapd; do
         [ -f "$RUN/$p.pid" ] && kill "$(cat "$RUN/$p.pid")" 2>/dev/null || true
