@@ -32,7 +32,7 @@ public class Helper
     {
         using (MD5 md5 = MD5.Create())
         {
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(s ?? ""));
+            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(s));
             return BitConverter.ToString(hash).Replace("-", "");
         }
     }
