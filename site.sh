@@ -9,7 +9,6 @@ WEB=$TOP/002_Vote/src/Vote
 RUN=$TOP/run
 PORT=${PORT:-8080}
 FCGI=${FCGI:-9000}
-export MONO_IOMAP=all
 
 build() {
     dotnet build -nologo -v q Vote.csproj

@@ -21,12 +21,12 @@ namespace Stubs
 
         void Authenticate(object sender, EventArgs e)
         {
-            HttpApplication app = (HttpApplication)sender;
-            string header = app.Request.Headers["Authorization"];
             if (!Helper.IsUseAd)
             {
                 return;
             }
+            HttpApplication app = (HttpApplication)sender;
+            string header = app.Request.Headers["Authorization"];
             if (header == null || !header.StartsWith("Basic "))
             {
                 app.Response.StatusCode = 401;
