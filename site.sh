@@ -8,7 +8,6 @@ TOP=$PWD
 WEB=$TOP/002_Vote/src/Vote
 RUN=$TOP/run
 PORT=${PORT:-8080}
-FCGI=${FCGI:-9000}
 
 build() {
     dotnet build -nologo -v q Vote.csproj
@@ -27,12 +26,16 @@ start() {
     fi
     dotnet "$RUN/sqlserver/SqlServerStub.dll" 14330 "$RUN/vote.db" "$WEB/app_data/schema.sql" > "$RUN/sqlserver.log" 2>&1 &
     echo $! > "$RUN/sqlserver.pid"
-    (cd "$WEB" && exec fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI) > "$RUN/fastcgi.log" 2>&1 &
+    # a Unix socket leaves no port in TIME-WAIT behind, so the site starts again right after a stop
+    rm -f "$RUN/fastcgi.sock"
+    (cd "$WEB" && exec fastcgi-mono-server4 --applications=/:"$WEB" --socket=unix:"$RUN/fastcgi.sock") > "$RUN/fastcgi.log" 2>&1 &
     echo $! > "$RUN/fastcgi.pid"
-    sed "s#@WEB@#$WEB#g; s#@RUN@#$RUN#g; s#@PORT@#$PORT#g; s#@FCGI@#$FCGI#g" nginx.conf > "$RUN/nginx.conf"
+    sed "s#@WEB@#$WEB#g; s#@RUN@#$RUN#g; s#@PORT@#$PORT#g" nginx.conf > "$RUN/nginx.conf"
     nginx -c "$RUN/nginx.conf" -p "$RUN"
     for i in $(seq 1 60); do
-        curl -s -o /dev/null "http://127.0.0.1:$PORT/admin/about.aspx" && return 0
+        # nginx's workers (nobody) connect once the socket is writable for all; -f: an error page such as 502 is no start;
+        # -u: in directory mode every visitor signs in
+        chmod 666 "$RUN/fastcgi.sock" 2>/dev/null && curl -sf -u start: -o /dev/null "http://127.0.0.1:$PORT/admin/about.aspx" && return 0
         sleep 1
     done
     echo "site did not start"; return 1
