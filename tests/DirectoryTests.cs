@@ -28,13 +28,17 @@ namespace Vote.Tests
             DataRow u = User("liuna");
             Assert.Equal(new object[] { "刘娜", "B202", "010-1002", "010-2002", "liuna@vote.local", "秘书" }, new[] { "displayname", "office", "fax", "tel", "email", "title" }.Select(c => u[c]));
             Assert.True((int)u["logintimes"] > 0);
+            // an account with none of the optional attributes signs in too
+            b = Browser.Open("vote/votes.aspx?sid=-1", "wangfang");
+            b.Get("vote/votes.aspx?sid=-1");
+            Assert.Contains("您好,<a href=../myprofile.aspx ></a>", b.Html);
         }
 
         [Fact]
         public void InitDataCopiesAllDirectoryUsersAndUpdateUserADKeepsTheirOtherFields()
         {
             UsersHelper.InitData();
-            Assert.Equal(new[] { "张伟", "陈杰" }, Db.Column("select displayname from users_users where username in (@p0, @p1) order by uid", "zhangwei", "chenjie"));
+            Assert.Equal(new[] { "陈杰", "", "张伟" }, Db.Column("select displayname from users_users where username in (@p0, @p1, @p2) order by username", "zhangwei", "chenjie", "wangfang"));
             int uid = (int)User("chenjie")["uid"];
             UsersHelper.UpdateUserAD(uid, "研发部", "E9", "images/me.jpg", "男", "简介");
             DataRow u = User("chenjie");

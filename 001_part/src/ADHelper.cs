@@ -17,7 +17,8 @@ public class ADHelper
 {
     static string Prop(SearchResult r, string name)
     {
-        return r.Properties[name].Count > 0 ? r.Properties[name][0].ToString() : "";
+        // Mono gives null for an attribute the entry lacks
+        return r.Properties[name] != null && r.Properties[name].Count > 0 ? r.Properties[name][0].ToString() : "";
     }
 
     /// <summary>
