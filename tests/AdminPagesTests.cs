@@ -32,6 +32,9 @@ namespace Vote.Tests
         {
             Browser b = Browser.Open("admin/about.aspx");
             Assert.Contains("关于本系统", b.Html);
+            // the version-check script's jQuery is served with the page
+            b.Get(System.Text.RegularExpressions.Regex.Match(b.Html, "<script src=\"/([^\"]+)\"").Groups[1].Value);
+            Assert.Contains("jQuery", b.Html);
             b.Get("vote/deny.aspx");
             Assert.Equal(200, b.Status);
             Assert.Contains("没有权限", b.Html);
