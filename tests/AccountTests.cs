@@ -88,13 +88,14 @@ namespace Vote.Tests
             Assert.True(UsersHelper.SendCode("sunqi@example.com"));
             string mail = new DirectoryInfo("/tmp/vote-mail").GetFiles().OrderBy(f => f.LastWriteTime).Last().FullName;
             string link = Regex.Match(MailBody(mail), "href=(http://[^ >]+)").Groups[1].Value;
-            Assert.Contains("/chagepwd.aspx?uid=", link);
             Browser b = Browser.Open(Regex.Replace(link, "code=\\d+", "code=1234567"));
             b.Submit("password", "hacked", "submit", "修改密码");
             Assert.Contains("验证码错误或已过期", b.Html);
             b.Get(link);
             b.Submit("password", "new", "submit", "修改密码");
             Assert.Contains("密码已修改", b.Html);
+            b.Get(link);
+            Assert.Contains("验证码错误或已过期", b.Submit("password", "again", "submit", "修改密码"));
             Assert.Contains("您好", SignIn("sunqi", "new").Html);
             Assert.Contains("用户名或密码不正确", SignIn("sunqi", "old").Html);
         }

@@ -10,7 +10,6 @@ using Xunit;
 
 namespace Vote.Tests
 {
-    // Test data through the site's own DBHelper.
     public static class Db
     {
         static SqlParameter[] Params(object[] values)
@@ -33,7 +32,6 @@ namespace Vote.Tests
             return DBHelper.Instance.ExeDataSet(sql, Params(values)).Tables[0];
         }
 
-        // The first column of the rows, as text.
         public static string[] Column(string sql, params object[] values)
         {
             return Table(sql, values).Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray();

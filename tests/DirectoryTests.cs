@@ -23,12 +23,13 @@ namespace Vote.Tests
             Browser b = Browser.Open("vote/votes.aspx?sid=-1", "liuna");
             b.Get("vote/votes.aspx?sid=-1");
             Assert.Contains("您好,<a href=../myprofile.aspx >刘娜</a>", b.Html);
-            new Browser("liuna").Get("vote/votes.aspx?sid=-1");
+            UsersHelper.UpdateUserRoles((int)User("liuna")["uid"], new[] { "administrators" });
+            b = Browser.Open("vote/votes.aspx?sid=-1", "liuna");
+            Assert.Contains("管理中心", b.Get("vote/votes.aspx?sid=-1"));
             Assert.Single(Db.Column("select uid from users_users where username=@p0", "liuna"));
             DataRow u = User("liuna");
             Assert.Equal(new object[] { "刘娜", "B202", "010-1002", "010-2002", "liuna@vote.local", "秘书" }, new[] { "displayname", "office", "fax", "tel", "email", "title" }.Select(c => u[c]));
             Assert.True((int)u["logintimes"] > 0);
-            // an account with none of the optional attributes signs in too
             b = Browser.Open("vote/votes.aspx?sid=-1", "wangfang");
             b.Get("vote/votes.aspx?sid=-1");
             Assert.Contains("您好,<a href=../myprofile.aspx ></a>", b.Html);

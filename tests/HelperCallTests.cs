@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Web.Security;
 using Xunit;
 
 namespace Vote.Tests
@@ -59,9 +60,9 @@ namespace Vote.Tests
         public void ChangePwdNeedsTheOldPassword()
         {
             int uid = User("pwd1", "9", "old");
-            UsersHelper.ChangePwd(uid, "wrong", "bad");
+            Assert.Equal(-1, UsersHelper.ChangePwd(uid, "wrong", "bad"));
             Assert.Contains("您好", AccountTests.SignIn("pwd1", "old").Html);
-            UsersHelper.ChangePwd(uid, "old", "new");
+            Assert.Equal(uid, UsersHelper.ChangePwd(uid, "old", "new"));
             Assert.Contains("您好", AccountTests.SignIn("pwd1", "new").Html);
             Assert.Contains("用户名或密码不正确", AccountTests.SignIn("pwd1", "old").Html);
         }
@@ -78,19 +79,18 @@ namespace Vote.Tests
         }
 
         [Fact]
-        public void RoleChecksReadTheRolesOfTheCookie()
+        public void RoleChecksReadTheRolesOfTheSignInTicketNotOfTheCookie()
         {
             HttpCookie c = new HttpCookie("userinfo");
             c["userid"] = "5";
-            c["roles"] = HttpUtility.UrlEncode("Admin,编辑");
+            c["roles"] = "Admin";
             c["password"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("pw"));
             Db.Context(c);
-            Assert.Equal("Admin,编辑", UserHelper.Role);
+            Assert.False(UserHelper.IsAuth || UserHelper.IsInRole("admin"));
+            Assert.Equal("pw", UserHelper.Password);
+            Db.Context(new HttpCookie(".VOTEAUTH", FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, "5", DateTime.Now, DateTime.MaxValue, true, "Admin,编辑"))));
             Assert.True(UserHelper.IsInRole("admin") && UserHelper.IsInAnyRoles("guest,编辑") && UserHelper.IsAuth);
             Assert.False(UserHelper.IsInRole("adm") || UserHelper.IsInAnyRoles("guest,user"));
-            Assert.Equal("pw", UserHelper.Password);
-            Db.Context();
-            Assert.False(UserHelper.IsAuth);
             Assert.Equal("", UserHelper.Password);
         }
     }

@@ -44,6 +44,18 @@ public class UserHelper
         }
     }
 
+    /// <summary>
+    /// 登录时写入的身份票据(加密并签名),没有或无效时为null
+    /// </summary>
+    static FormsAuthenticationTicket Ticket
+    {
+        get
+        {
+            HttpCookie ck = HttpContext.Current.Request.Cookies[FormsAuthentication.FormsCookieName];
+            return ck == null ? null : FormsAuthentication.Decrypt(ck.Value);
+        }
+    }
+
     public static int GetUserId
     {
         get
@@ -51,15 +63,15 @@ public class UserHelper
 
             if (Helper.IsUseAd)
             {
-                if (HttpContext.Current.Request.Cookies["userinfo"] == null)
+                if (Ticket == null)
                 {
                     UsersHelper.LoginAd(GetSamaccountName());
                 }
             }
 
 
-            return HttpContext.Current.Request.Cookies["userinfo"] == null
-                ? -1 : int.Parse(HttpContext.Current.Request.Cookies["userinfo"]["userid"]);
+            return Ticket == null
+                ? -1 : int.Parse(Ticket.Name);
         }
     }
 
@@ -109,23 +121,21 @@ public class UserHelper
     }
 
     /// <summary>
-    /// 获取当前Cookie中的角色名称
+    /// 获取当前身份票据中的角色名称
     /// 多个角色之间用”,“分开
     /// </summary>
     public static string Role
     {
         get
         {
-            return HttpContext.Current.Request.Cookies["userinfo"] == null
-                ? ""
-                : HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Cookies["userinfo"]["roles"]);
+            return Ticket == null ? "" : Ticket.UserData;
         }
     }
 
 
     /// <summary>
-    /// Cookie中的Role格式: 角色1,角色2,角色3
-    /// 此方法用来判断Cookie中的角色是否在 列表rolelists参数中
+    /// 票据中的Role格式: 角色1,角色2,角色3
+    /// 此方法用来判断票据中的角色是否在 列表rolelists参数中
     /// </summary>
     /// <param name="rolelists">以“,”分开的角色列表</param>
     /// <returns>有任意角色匹配返回ture,否则返回false</returns>

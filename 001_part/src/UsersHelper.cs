@@ -171,8 +171,6 @@ select  uid  from v_users where username=@username
             tkCookie.Expires = DateTime.Now.AddHours(2);
 
             HttpContext.Current.Response.Cookies.Add(tkCookie);
-
-            FormsAuthentication.SetAuthCookie(id.ToString(), true);
         }
 
         return id;
@@ -386,8 +384,6 @@ end
             tkCookie.Expires = DateTime.Now.AddHours(2);
 
             HttpContext.Current.Response.Cookies.Add(tkCookie);
-
-            FormsAuthentication.SetAuthCookie(id.ToString(), true);
         }
 
         return id;
@@ -719,7 +715,7 @@ select  @uid
     }
 
 
-    public static void ChangePwd(int uid, string oldpwd, string newpwd)
+    public static int ChangePwd(int uid, string oldpwd, string newpwd)
     {
         string sql = @"
             
@@ -740,7 +736,7 @@ end
                                                 new SqlParameter("@oldpwd",Helper.Encrypt(oldpwd)),
                                                 new SqlParameter("@newpwd",Helper.Encrypt(newpwd))
 							         		};
-        DBHelper.Instance.ExeNonquery(sql, parm);
+        return int.Parse(DBHelper.Instance.ExeScalar(sql, parm).ToString());
 
     }
 
@@ -770,7 +766,7 @@ end
             string username = dt.Rows[0]["username"].ToString();
             string rnd = Helper.GetRand(6);
 
-            string pager = "http://" + context.Request.Url.Host + ":" + context.Request.Url.Port +
+            string pager = WebConfigurationManager.AppSettings["siteurl"] +
                             AppHelper.GetAppPath() + "/chagepwd.aspx?uid=" + uid + "&code=" + rnd;
             string msg = "Dear " + username + ":<br> 您已经要求取回密码，48小时内有效，请单击  <a target=_blank href=" + pager + " >" + pager + "</a> 更改密码，如果此邮件不是您所申请，可以忽略";
 
@@ -798,18 +794,19 @@ end
     public static bool GetPwd(int uid, string code, string password)
     {
         string sql = " select count(*)  from users_getpwd where uid=" + uid +
-            " and display=" + int.Parse(code);
+            " and display=" + int.Parse(code) + " and datediff(hh,adddate,getdate())<48";
 
         int rnt = int.Parse(DBHelper.Instance.ExeScalar(sql).ToString());
         if (rnt > 0)
         {
             string sql1 = @"
             update users_users set password=@password where uid=" + uid + @" 
-            delete from users_getpwd where  datediff(d,getdate(),adddate)<-3 ; 
+            delete from users_getpwd where uid=@uid or datediff(d,getdate(),adddate)<-3 ; 
            ";
 
             SqlParameter[] parm ={
-							         		new SqlParameter("@password",Helper.Encrypt(password))
+							         		new SqlParameter("@password",Helper.Encrypt(password)),
+                                            new SqlParameter("@uid",uid)
 							         		};
             DBHelper.Instance.ExeNonquery(sql1, parm);
             return true;
@@ -879,12 +876,13 @@ end
         List<ADUserInfo> users= ADHelper.GetAdUsers("");
 
 
-        SqlConnection con = new SqlConnection(Helper.GetCon());
-        SqlCommand cmd = new SqlCommand();
-        cmd.Connection = con;
-        con.Open();
-        foreach (ADUserInfo u in users) {
-            cmd.CommandText = @"
+        using (SqlConnection con = new SqlConnection(Helper.GetCon()))
+        using (SqlCommand cmd = new SqlCommand())
+        {
+            cmd.Connection = con;
+            con.Open();
+            foreach (ADUserInfo u in users) {
+                cmd.CommandText = @"
 
 
 if(not exists( select * from users_users where username=@username))
@@ -899,16 +897,17 @@ end
 
 
 ";
-            cmd.Parameters.AddWithValue("@username", u.Username);
-            cmd.Parameters.AddWithValue("@office", u.Office);
-            cmd.Parameters.AddWithValue("@tel", u.Tel);
-            cmd.Parameters.AddWithValue("@fax", u.Fax);
-            cmd.Parameters.AddWithValue("@email", u.Email);
-            cmd.Parameters.AddWithValue("@title", u.Title);
-            cmd.Parameters.AddWithValue("@displayname", u.DisplayName);
-            cmd.ExecuteNonQuery();
-            cmd.Parameters.Clear();
+                cmd.Parameters.AddWithValue("@username", u.Username);
+                cmd.Parameters.AddWithValue("@office", u.Office);
+                cmd.Parameters.AddWithValue("@tel", u.Tel);
+                cmd.Parameters.AddWithValue("@fax", u.Fax);
+                cmd.Parameters.AddWithValue("@email", u.Email);
+                cmd.Parameters.AddWithValue("@title", u.Title);
+                cmd.Parameters.AddWithValue("@displayname", u.DisplayName);
+                cmd.ExecuteNonQuery();
+                cmd.Parameters.Clear();
 
+            }
         }
 
 

@@ -1,7 +1,7 @@
 // Stand-in for SQL Server, which can't be had here: a small TDS (MS-TDS 7.4) server on 127.0.0.1
 // that System.Data.SqlClient logs into, sending SQL batches and sp_executesql calls. It runs the
 // T-SQL the site sends (statement batches, if/begin/end/else, return, declare/set/select @x=,
-// top, getdate(), scope_identity(), datediff(d,..), string +, truncate table, create table/view)
+// top, getdate(), scope_identity(), datediff(d|hh,..), string +, truncate table, create table/view)
 // on SQLite through Microsoft.Data.Sqlite. A new database file is created from the schema file.
 // Usage: dotnet SqlServerStub.dll <port> <database file> <schema.sql>
 using System;
@@ -20,13 +20,21 @@ class TdsServer
 {
     static SqliteConnection db;
 
+    // whole hours since 0001-01-01, so that datediff(hh,..) counts the hour boundaries crossed, as SQL Server does
+    static long Hours(string date)
+    {
+        return DateTime.Parse(date, CultureInfo.InvariantCulture).Ticks / TimeSpan.TicksPerHour;
+    }
+
     static void Main(string[] args)
     {
         bool isNew = !File.Exists(args[1]);
         db = new SqliteConnection("Data Source=" + args[1]);
         db.Open();
         db.CreateFunction<string, string, string, long?>("datediff", (string part, string a, string b) =>
-            a == null || b == null ? (long?)null : (long)(DateTime.Parse(b, CultureInfo.InvariantCulture).Date - DateTime.Parse(a, CultureInfo.InvariantCulture).Date).TotalDays);
+            a == null || b == null ? (long?)null : part == "hh"
+            ? Hours(b) - Hours(a)
+            : (long)(DateTime.Parse(b, CultureInfo.InvariantCulture).Date - DateTime.Parse(a, CultureInfo.InvariantCulture).Date).TotalDays);
         if (isNew)
         {
             foreach (string part in Regex.Split(File.ReadAllText(args[2]), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
