@@ -14,7 +14,7 @@ namespace System.Data.OleDb
         public static readonly Guid Tables = new Guid("c8b52229-5cf3-11ce-ade5-00aa0044773d");
     }
 
-    public class OleDbConnection
+    public class OleDbConnection : IDisposable
     {
         readonly string file;
         readonly bool header;
@@ -31,6 +31,11 @@ namespace System.Data.OleDb
 
         public void Close()
         {
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         // Each sheet as a list of rows, by the provider's sheet name.

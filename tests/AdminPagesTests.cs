@@ -8,7 +8,7 @@ namespace Vote.Tests
         public void AdminPagesNeedTheAdminPasswordSignIn()
         {
             Browser b = new Browser();
-            foreach (string page in new[] { "admin/viewcom.aspx", "admin/viewvote.aspx" })
+            foreach (string page in new[] { "admin/viewcom.aspx", "admin/viewvote.aspx", "admin/imports.aspx" })
             {
                 b.Get(page);
                 Assert.Equal("/admin/accessdeny.aspx", b.Url.AbsolutePath);
@@ -32,7 +32,6 @@ namespace Vote.Tests
         {
             Browser b = Browser.Open("admin/about.aspx");
             Assert.Contains("关于本系统", b.Html);
-            // the version-check script's jQuery is served with the page
             b.Get(System.Text.RegularExpressions.Regex.Match(b.Html, "<script src=\"/([^\"]+)\"").Groups[1].Value);
             Assert.Contains("jQuery", b.Html);
             b.Get("vote/deny.aspx");

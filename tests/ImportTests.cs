@@ -27,7 +27,9 @@ namespace Vote.Tests
         // data/voters.xls: an Excel 97 (BIFF8) workbook stream, without the compound-document wrapper Excel adds.
         static Browser Import(string file, byte[] data, params string[] fields)
         {
-            Browser b = Browser.Open("admin/imports.aspx");
+            Browser b = Browser.Open("admin/login.aspx");
+            b.Submit("password", "admin", "Button1", "登录");
+            b.Get("admin/imports.aspx");
             fields = fields.Concat(new[] { "Button1", "导入" }).ToArray();
             if (file == null)
             {
@@ -44,6 +46,7 @@ namespace Vote.Tests
             Db.Exec("delete from vote_users");
             Assert.Contains("alert('导入成功');location.href='voteuser.aspx'", Import("voters.xlsx", Xlsx("投票人员模板", Head, new[] { "张一", "E001", "研发部", "111" }, new[] { "张二", "", "市场部", "222" }, new[] { "张三", "E003", "财务部", "333" })).Html);
             Import("voters.xls", null);
+            Import(null, null, "cb_deleteannual", "on");
             Browser b = Browser.Open("admin/voteuser.aspx");
             Assert.Equal(new[] { "张一", "张三", "李一", "李二" }, b.Cells("GridView1", 0));
             Assert.Equal(new[] { "E001", "E003", "E101", "E102" }, b.Cells("GridView1", 1));

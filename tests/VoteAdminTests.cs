@@ -32,6 +32,7 @@ namespace Vote.Tests
             Db.ClearVotes();
             InsertEditDelete("admin/votecategory.aspx", "CatA", "CatB", "CatC");
             Assert.Equal("3", Db.Scalar("select orderid from vote_category where name=@p0", "CatC").ToString());
+            Assert.Equal(200, Browser.Open("admin/staff_list.aspx").Status);
         }
 
         [Fact]

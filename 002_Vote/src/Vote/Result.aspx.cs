@@ -48,7 +48,7 @@ where iscurrent=1 order by vote_category.orderid asc
             }
             else
             {
-                poid = int.Parse(Request.QueryString["sid"]);
+                int.TryParse(Request.QueryString["sid"], out poid);
             }
             Bind(poid);
 

@@ -39,6 +39,10 @@ namespace Vote.Admin
                 if (!Page.IsPostBack)
                 {
                     DataSet ds = DBHelper.Instance.ExeDataSet("select * from vote_candidate where id=" + int.Parse(Request.QueryString["id"]));
+                    if (ds.Tables[0].Rows.Count == 0)
+                    {
+                        Response.Redirect("staff_list.aspx");
+                    }
                     username.Text = ds.Tables[0].Rows[0]["username"].ToString();
                     staffcode.Text = ds.Tables[0].Rows[0]["staffcode"].ToString();
                     intro.Text = ds.Tables[0].Rows[0]["intro"].ToString();
@@ -83,6 +87,11 @@ namespace Vote.Admin
         }
         protected void createBTN_Click(object sender, EventArgs e)
         {
+            if (ddl_archives.SelectedItem == null)
+            {
+                Helper.Result(this, "请先添加投票主题");
+                return;
+            }
             string sql = " select count(*) from vote_candidate where username='" + username.Text.Trim().Replace("'", "''") + "' and sid=" + int.Parse(ddl_archives.SelectedItem.Value);
             string count = DBHelper.Instance.ExeScalar(sql).ToString();
             if (int.Parse(count) > 0)

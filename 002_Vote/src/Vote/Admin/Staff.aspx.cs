@@ -54,12 +54,12 @@ namespace Vote.Admin
         public void Bind()
         {
             string sql= "";
+            int sid = ddl_archives.SelectedItem == null ? -1 : int.Parse(ddl_archives.SelectedItem.Value);
 
-
-            sql = " select * from vote_candidate where sid=" + int.Parse(ddl_archives.SelectedItem.Value) + " order by orderid asc";
+            sql = " select * from vote_candidate where sid=" + sid + " order by orderid asc";
             if (ViewState["o"] != null)
             {
-                sql = " select * from vote_candidate  where sid=" + int.Parse(ddl_archives.SelectedItem.Value) + " order by polling desc ";
+                sql = " select * from vote_candidate  where sid=" + sid + " order by polling desc ";
             }
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
             dl_lists.DataSource = ds;

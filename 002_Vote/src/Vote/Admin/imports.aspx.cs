@@ -21,15 +21,14 @@ namespace  Vote.Admin
 
         protected void Page_Load(object sender, EventArgs e)
         {
-
+            if (Session["admin"] == null)
+            {
+                Response.Redirect("accessdeny.aspx");
+            }
         }
 
         protected void btnUpload_Click(object sender, EventArgs e)
         {
-            if (cb_deleteannual.Checked)
-            {
-                DBHelper.Instance.ExeNonquery(" truncate table vote_users ");
-            }
             //  如果没有选择文件
             if (string.IsNullOrEmpty(fudExcel.FileName))
             {
@@ -37,7 +36,7 @@ namespace  Vote.Admin
                 Helper.Result(this, "请选择上传文件！");
                 return;
             }
-            string strExt = fudExcel.FileName.Substring(fudExcel.FileName.LastIndexOf('.'));
+            string strExt = System.IO.Path.GetExtension(fudExcel.FileName);
             //  如果文件格式不对
             if (strExt != ".xls" && strExt != ".xlsx")
             {
@@ -66,10 +65,13 @@ namespace  Vote.Admin
             {
                 strConn = "Provider=Microsoft.Ace.OleDb.12.0;Data Source='" + strFile + "';Extended Properties='Excel 12.0;HDR=YES' ";
             }
-            OleDbConnection objConn = new OleDbConnection(strConn);
-            objConn.Open();
-            DataTable sheets = objConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
-            objConn.Close();
+            DataTable sheets;
+            using (OleDbConnection objConn = new OleDbConnection(strConn))
+            {
+                objConn.Open();
+                sheets = objConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
+                objConn.Close();
+            }
 
 
             if (sheets.Rows.Count > 0)
@@ -92,6 +94,10 @@ namespace  Vote.Admin
 
             if (sheetExist)
             {
+                if (cb_deleteannual.Checked)
+                {
+                    DBHelper.Instance.ExeNonquery(" truncate table vote_users ");
+                }
                 OleDbDataAdapter dataAdapter = new OleDbDataAdapter("select * from [" + strSheet + "]", strConn);
                 dataAdapter.Fill(spreadTable);
 

@@ -40,7 +40,7 @@ namespace  Zennemex.Admin
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath(spath));
             }
-            string fn = DateTime.Now.ToString("yyyyMMddhhmmss");
+            string fn = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             string tfn = AppHelper.GetAppPath() + "temp/T" + fn + ".jpg";
             string sfn = spath + "S" + fn + ".jpg";
 
@@ -57,6 +57,8 @@ namespace  Zennemex.Admin
             }
             //保存新文件
             NewB.Save(Server.MapPath(tfn), System.Drawing.Imaging.ImageFormat.Bmp);
+            MyB.Dispose();
+            NewB.Dispose();
 
 
             MakeSLT(Server.MapPath(tfn), Server.MapPath(sfn));
@@ -85,6 +87,9 @@ namespace  Zennemex.Admin
             System.Drawing.Imaging.EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters();
             ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
             bmpnew.Save(newImagePath, jpegEncoder, ep);
+            bmpnew.Dispose();
+            newImage.Dispose();
+            oldImage.Dispose();
 
         }
         public bool ThumbnailCallback()
