@@ -70,8 +70,9 @@ public class UserHelper
             }
 
 
-            return Ticket == null
-                ? -1 : int.Parse(Ticket.Name);
+            FormsAuthenticationTicket ticket = Ticket;
+            return ticket == null
+                ? -1 : int.Parse(ticket.Name);
         }
     }
 
@@ -128,7 +129,8 @@ public class UserHelper
     {
         get
         {
-            return Ticket == null ? "" : Ticket.UserData;
+            FormsAuthenticationTicket ticket = Ticket;
+            return ticket == null ? "" : ticket.UserData;
         }
     }
 
