@@ -56,7 +56,7 @@ namespace  Book
             int intResult = UsersHelper.Register(username, password, this.txt_displayname.Text, office, fax, tel, email, dept, image_small.Text, "", this.txt_title.Text, this.txt_staffcode.Text, this.txt_intro.Text);
             if (intResult > 0)
             {
-                Response.Redirect(FormsAuthentication.GetRedirectUrl(intResult.ToString(), true));
+                Response.Redirect(FormsAuthentication.GetRedirectUrl(intResult.ToString(), true), false);
 
                 Helper.Refresh("users_users_");
                 Helper.Result(this, "注册成功", "default.aspx");
