@@ -60,17 +60,17 @@ public class UserHelper
     {
         get
         {
-
+            FormsAuthenticationTicket ticket = Ticket;
             if (Helper.IsUseAd)
             {
-                if (Ticket == null)
+                if (ticket == null)
                 {
                     UsersHelper.LoginAd(GetSamaccountName());
+                    ticket = Ticket;
                 }
             }
 
 
-            FormsAuthenticationTicket ticket = Ticket;
             return ticket == null
                 ? -1 : int.Parse(ticket.Name);
         }
