@@ -5,7 +5,7 @@
 set -e
 cd "$(dirname "$0")"
 TOP=$PWD
-WEB=$TOP/002_Vote/src/Vote
+WEB=$TOP/src/Vote
 RUN=$TOP/run
 PORT=${PORT:-8080}
 

@@ -64,11 +64,11 @@ namespace Vote.Tests
         static Db()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "002_Vote")))
+            while (!Directory.Exists(Path.Combine(dir, "src/Vote")))
             {
                 dir = Path.GetDirectoryName(dir.TrimEnd('/'));
             }
-            WebRoot = Path.Combine(dir, "002_Vote/src/Vote/");
+            WebRoot = Path.Combine(dir, "src/Vote/");
             AppDomain.CurrentDomain.SetData(".appPath", WebRoot);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");

@@ -36,7 +36,7 @@ namespace Vote.Tests
                 b.Submit(fields);
                 return b;
             }
-            b.Upload("fudExcel", file, data ?? File.ReadAllBytes(Db.WebRoot + "../../../tests/data/" + file), fields);
+            b.Upload("fudExcel", file, data ?? File.ReadAllBytes(Db.WebRoot + "../../tests/data/" + file), fields);
             return b;
         }
 
