@@ -26,11 +26,11 @@ namespace  Vote.vote
 left join vote_category on vote_subject.catid=vote_category.id
 
 where iscurrent=1 order by vote_category.orderid asc  ");
-                if (!(id != null && id != DBNull.Value))
+                if (id == null || id == DBNull.Value)
                 {
                     id = DBHelper.Instance.ExeScalar(@" select top 1 id from vote_subject  order by id desc ");
                 }
-                if (!(id != null && id != DBNull.Value))
+                if (id == null || id == DBNull.Value)
                 {
                     Response.Redirect("votes.aspx?sid=-1");
                 }
