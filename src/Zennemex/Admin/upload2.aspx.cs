@@ -24,10 +24,10 @@ namespace  Zennemex.Admin
 
         protected void Button1_Click(object sender, EventArgs e)
         {
-            int w = int.Parse(Request.Form["x1"]);
-            int h = int.Parse(Request.Form["x2"]);
-            int x = int.Parse(Request.Form["y1"]);
-            int y = int.Parse(Request.Form["y2"]);
+            int x1 = int.Parse(Request.Form["x1"]);
+            int x2 = int.Parse(Request.Form["x2"]);
+            int y1 = int.Parse(Request.Form["y1"]);
+            int y2 = int.Parse(Request.Form["y2"]);
 
          
             if (Session["orginFile"] == null)
@@ -44,21 +44,21 @@ namespace  Zennemex.Admin
             string tfn = AppHelper.GetAppPath() + "temp/T" + fn + ".jpg";
             string sfn = spath + "S" + fn + ".jpg";
 
-            System.Drawing.Bitmap MyB = new System.Drawing.Bitmap(Server.MapPath(Session["orginFile"].ToString()));
+            System.Drawing.Bitmap source = new System.Drawing.Bitmap(Server.MapPath(Session["orginFile"].ToString()));
 
-            System.Drawing.Bitmap NewB = new System.Drawing.Bitmap(h - w, y - x);
-            for (int i = 0; i < h - w; i++)
+            System.Drawing.Bitmap cropped = new System.Drawing.Bitmap(x2 - x1, y2 - y1);
+            for (int i = 0; i < x2 - x1; i++)
             {
-                for (int j = 0; j < y - x; j++)
+                for (int j = 0; j < y2 - y1; j++)
                 {
                     //像素运算
-                    NewB.SetPixel(i, j, MyB.GetPixel(w + i, x + j));
+                    cropped.SetPixel(i, j, source.GetPixel(x1 + i, y1 + j));
                 }
             }
             //保存新文件
-            NewB.Save(Server.MapPath(tfn), System.Drawing.Imaging.ImageFormat.Bmp);
-            MyB.Dispose();
-            NewB.Dispose();
+            cropped.Save(Server.MapPath(tfn), System.Drawing.Imaging.ImageFormat.Bmp);
+            source.Dispose();
+            cropped.Dispose();
 
 
             MakeSLT(Server.MapPath(tfn), Server.MapPath(sfn));
@@ -85,7 +85,7 @@ namespace  Zennemex.Admin
                     jpegEncoder = enc;
             }
             System.Drawing.Imaging.EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters();
-            ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+            ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
             bmpnew.Save(newImagePath, jpegEncoder, ep);
             bmpnew.Dispose();
             newImage.Dispose();
