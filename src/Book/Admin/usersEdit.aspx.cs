@@ -20,11 +20,11 @@ namespace Book.Admin
             }
             if (!Page.IsPostBack)
             {
-                DataSet dept1 = DBHelper.Instance.ExeDataSet(" select catname from users_dept order by orderid asc");
+                DataSet depts = DBHelper.Instance.ExeDataSet(" select catname from users_dept order by orderid asc");
 
                 int i = 0;
 
-                foreach (DataRow dr in dept1.Tables[0].Rows)
+                foreach (DataRow dr in depts.Tables[0].Rows)
                 {
 
                     lb_dept.Text = lb_dept.Text + "     <DIV class=menuItem id=dept" + i + ">" + dr["catname"] + "</DIV>";
@@ -67,9 +67,9 @@ namespace Book.Admin
 
                         image_small.Text = row["avtor"].ToString();
                         txt_intro.Text = row["intro"].ToString();
-                        cb_issec.Checked = (row["issec"].ToString() == "1") ? true : false;
-                        cb_ismgr.Checked = (row["ismgr"].ToString() == "1") ? true : false;
-                        cb_isstaff.Checked = (row["isstaff"].ToString() == "1") ? true : false;
+                        cb_issec.Checked = row["issec"].ToString() == "1";
+                        cb_ismgr.Checked = row["ismgr"].ToString() == "1";
+                        cb_isstaff.Checked = row["isstaff"].ToString() == "1";
                         try
                         {
                             ddl_sex.Items.FindByValue(row["sex"].ToString()).Selected = true;
@@ -85,12 +85,9 @@ namespace Book.Admin
        
         protected void update_Click(object sender, EventArgs e)
         {
-            string attention;
-            string ismgr = "0";
-            string issec = "0";
-            attention = cb_isstaff.Checked ? "1" : "0";
-            ismgr = cb_ismgr.Checked ? "1" : "0";
-            issec = cb_issec.Checked ? "1" : "0";
+            string isstaff = cb_isstaff.Checked ? "1" : "0";
+            string ismgr = cb_ismgr.Checked ? "1" : "0";
+            string issec = cb_issec.Checked ? "1" : "0";
 
             if (Helper.IsUseAd)
             {
@@ -105,25 +102,15 @@ namespace Book.Admin
                    txt_title.Text, txt_staffcode.Text,
                    image_small.Text, ddl_sex.SelectedItem.Value,
                    txt_intro.Text);
-            UsersHelper.UpdateProp(uid, ismgr, issec, attention);
+            UsersHelper.UpdateProp(uid, ismgr, issec, isstaff);
             Helper.Result(this, "更新成功");
         }
 
         protected void add_Click(object sender, EventArgs e)
         {
-            string username1 = username.Text;
-            string password1 = password.Text;
-            string email1 = email.Text;
-            string department1 = txt_department.Text;
-
-            string tel1 = tel.Text;
-            string office1 = office.Text;
-            string fax1 = fax.Text;
-
-
-            int i = UsersHelper.AddUser(username1, password1, 
+            int i = UsersHelper.AddUser(username.Text, password.Text,
                 txt_displayname.Text,
-                office1, fax1, tel1, email1, department1,
+                office.Text, fax.Text, tel.Text, email.Text, txt_department.Text,
                 image_small.Text, "",
                 txt_title.Text, txt_staffcode.Text, txt_intro.Text);
             if (i > 0)
