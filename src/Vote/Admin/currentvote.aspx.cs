@@ -38,11 +38,9 @@ namespace Vote.Admin
         }
         protected void GridView1_RowCommand(object sender, GridViewCommandEventArgs e)
         {
-             string sql= "";
-            if (e.CommandName.ToString() == "setcurrent")
+            if (e.CommandName == "setcurrent")
             {
-                object argu = e.CommandArgument;
-                sql = " declare @catid int\r\ndeclare @id int \r\nset @id=" + int.Parse(argu.ToString()) + @"
+                string sql = " declare @catid int\r\ndeclare @id int \r\nset @id=" + int.Parse(e.CommandArgument.ToString()) + @"
 
 select @catid=catid from vote_subject where id=@id
 update vote_subject  set iscurrent=0 where catid=@catid
