@@ -24,7 +24,7 @@ public class UsersHelper
         string ckpath = "/";
         if (System.Web.Configuration.WebConfigurationManager.AppSettings["apppath"] != null)
         {
-            ckpath = System.Web.Configuration.WebConfigurationManager.AppSettings["apppath"].ToString();
+            ckpath = System.Web.Configuration.WebConfigurationManager.AppSettings["apppath"];
         }
         try
         {
@@ -142,7 +142,6 @@ select  uid  from v_users where username=@username
 
 
             uid = dr["uid"].ToString();
-            string userroles = GetUserRolesString(int.Parse(uid));
 
             HttpContext.Current.Response.Cookies["userinfo"]["userid"] = uid;
 
@@ -151,14 +150,14 @@ select  uid  from v_users where username=@username
             HttpContext.Current.Response.Cookies["userinfo"]["avtor"] = HttpContext.Current.Server.UrlEncode(dr["avtor"].ToString());
             HttpContext.Current.Response.Cookies["userinfo"]["displayname"] = HttpContext.Current.Server.UrlEncode(dr["displayname"].ToString());
             HttpContext.Current.Response.Cookies["userinfo"]["deptname"] = HttpContext.Current.Server.UrlEncode(dr["deptname"].ToString());
-            HttpContext.Current.Response.Cookies["userinfo"]["roles"] = HttpContext.Current.Server.UrlEncode(userroles);
+            HttpContext.Current.Response.Cookies["userinfo"]["roles"] = HttpContext.Current.Server.UrlEncode(roles);
             HttpContext.Current.Response.Cookies["userinfo"]["password"] = "";
             HttpContext.Current.Response.Cookies["userinfo"].Expires = DateTime.Now.AddDays(2);
 
             string ckpath = "/";
             if (WebConfigurationManager.AppSettings["apppath"] != null)
             {
-                ckpath = WebConfigurationManager.AppSettings["apppath"].ToString();
+                ckpath = WebConfigurationManager.AppSettings["apppath"];
             }
 
             HttpContext.Current.Response.Cookies["userinfo"].Path = ckpath;
@@ -371,7 +370,7 @@ end
             string ckpath = "/";
             if (WebConfigurationManager.AppSettings["apppath"] != null)
             {
-                ckpath = WebConfigurationManager.AppSettings["apppath"].ToString();
+                ckpath = WebConfigurationManager.AppSettings["apppath"];
             }
 
             HttpContext.Current.Response.Cookies["userinfo"].Path = ckpath;
@@ -429,7 +428,7 @@ end
             string ckpath = "/";
             if (WebConfigurationManager.AppSettings["apppath"] != null)
             {
-                ckpath = WebConfigurationManager.AppSettings["apppath"].ToString();
+                ckpath = WebConfigurationManager.AppSettings["apppath"];
             }
             HttpContext.Current.Response.Cookies["userinfo"].Path = ckpath;
 
@@ -759,16 +758,15 @@ end
 							         		new SqlParameter("@email",email)
 							         		};
         DataTable dt = DBHelper.Instance.ExeDataSet(sql, parm).Tables[0];
-        System.Web.HttpContext context = HttpContext.Current;
         if (dt.Rows.Count > 0)
         {
             string uid = dt.Rows[0]["uid"].ToString();
             string username = dt.Rows[0]["username"].ToString();
             string rnd = Helper.GetRand(6);
 
-            string pager = WebConfigurationManager.AppSettings["siteurl"] +
+            string url = WebConfigurationManager.AppSettings["siteurl"] +
                             AppHelper.GetAppPath() + "/chagepwd.aspx?uid=" + uid + "&code=" + rnd;
-            string msg = "Dear " + username + ":<br> 您已经要求取回密码，48小时内有效，请单击  <a target=_blank href=" + pager + " >" + pager + "</a> 更改密码，如果此邮件不是您所申请，可以忽略";
+            string msg = "Dear " + username + ":<br> 您已经要求取回密码，48小时内有效，请单击  <a target=_blank href=" + url + " >" + url + "</a> 更改密码，如果此邮件不是您所申请，可以忽略";
 
             SqlParameter[] insparm ={
 							         		new SqlParameter("@uid",uid),
