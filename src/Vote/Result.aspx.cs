@@ -57,8 +57,7 @@ where iscurrent=1 order by vote_category.orderid asc
 
         public void Bind(int poid)
         {
-            string sql = "";
-            sql = @" select * from vote_candidate where sid=" + poid + " order by orderid asc";
+            string sql = @" select * from vote_candidate where sid=" + poid + " order by orderid asc";
             DataSet ds = DBHelper.Instance.ExeDataSet(sql);
             dl_lists.DataSource = ds;
             dl_lists.DataBind();

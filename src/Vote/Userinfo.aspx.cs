@@ -27,7 +27,6 @@ namespace Vote
         }
         public void BindComm()
         {
-            string hostip = System.Web.HttpContext.Current.Request.UserHostAddress;
             string sql = " SELECT    * FROM         po_config  where id=" + int.Parse(Request.QueryString["poid"]);
             DataSet ds=DBHelper.Instance.ExeDataSet(sql);
             string commset = ds.Tables[0].Rows[0]["commset"].ToString();
