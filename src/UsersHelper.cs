@@ -163,8 +163,8 @@ select  uid  from v_users where username=@username
             HttpContext.Current.Response.Cookies["userinfo"].Path = ckpath;
 
             FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, id.ToString(), DateTime.Now, DateTime.Now.AddDays(7), true, roles);
-            string encryptTiket = FormsAuthentication.Encrypt(ticket);
-            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTiket);
+            string encryptTicket = FormsAuthentication.Encrypt(ticket);
+            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTicket);
             tkCookie.Path = ckpath;
 
             tkCookie.Expires = DateTime.Now.AddHours(2);
@@ -376,8 +376,8 @@ end
             HttpContext.Current.Response.Cookies["userinfo"].Path = ckpath;
 
             FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, id.ToString(), DateTime.Now, DateTime.Now.AddDays(7), true, roles);
-            string encryptTiket = FormsAuthentication.Encrypt(ticket);
-            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTiket);
+            string encryptTicket = FormsAuthentication.Encrypt(ticket);
+            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTicket);
             tkCookie.Path = ckpath;
 
             tkCookie.Expires = DateTime.Now.AddHours(2);
@@ -434,8 +434,8 @@ end
 
 
             FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, id.ToString(), DateTime.Now, DateTime.Now.AddDays(7), true, roles);
-            string encryptTiket = FormsAuthentication.Encrypt(ticket);
-            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTiket);
+            string encryptTicket = FormsAuthentication.Encrypt(ticket);
+            HttpCookie tkCookie = new HttpCookie(System.Web.Security.FormsAuthentication.FormsCookieName, encryptTicket);
             tkCookie.Path = ckpath;
 
             tkCookie.Expires = DateTime.Now.AddHours(2);
